@@ -1,0 +1,17 @@
+public sealed class DefaultRequest : RequestBase
+{
+	/// <summary>
+	/// GetResponse returns this field as it stands.
+	/// </summary>
+	PollResponse response;
+
+	public DefaultRequest()
+	{
+		so(Message2.MessageKind.REQUEST);
+	}
+
+	public override PollResponse GetResponse()
+	{
+		return response;
+	}
+}
