@@ -13,14 +13,14 @@ public sealed class LongRecord : Record
 
   public LongRecord(byte[] byteStream, int offset)
   {
-    addressSource = ByteOrder.ReadUInt16BigEndian(BitConverter.GetBytes(BitConverter.ToUInt32(byteStream, offset)));
+    addressSource = ByteOrder.ReadUInt32BigEndian(BitConverter.GetBytes(BitConverter.ToUInt32(byteStream, offset)));
     addressSourceNetID = byteStream[offset + 4];
     addressSourceAdrType = byteStream[offset + 5];
 
     // Type 1 stores a 4-byte numeric ID. Every other value stores 8 characters, one byte each.
     if (addressSourceAdrType == 1)
     {
-      addressSourceIdD = ByteOrder.ReadUInt16BigEndian(BitConverter.GetBytes(BitConverter.ToUInt32(byteStream, offset + 6)));
+      addressSourceIdD = ByteOrder.ReadUInt32BigEndian(BitConverter.GetBytes(BitConverter.ToUInt32(byteStream, offset + 6)));
     }
     else
     {

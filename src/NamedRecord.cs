@@ -19,7 +19,7 @@ public sealed class NamedRecord : Record
 
   public NamedRecord(byte[] byteStream, int offset)
   {
-    addressFlag = ByteOrder.ReadUInt16BigEndian(BitConverter.GetBytes(BitConverter.ToUInt32(byteStream, offset)));
+    addressFlag = ByteOrder.ReadUInt32BigEndian(BitConverter.GetBytes(BitConverter.ToUInt32(byteStream, offset)));
     addressType = byteStream[offset + 4];
     // Takes every byte to the end of the stream as the address, so this record must come last.
     ipv4 = System.Text.Encoding.ASCII.GetString(byteStream, offset + 5, byteStream.Length - offset - 5);

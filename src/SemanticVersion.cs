@@ -304,8 +304,8 @@ public sealed class SemanticVersion
               if (moreThan == true)     Console.WriteLine("" + " here.");
               else                      Console.WriteLine("" + " not here.");   
             }{
-              CompareVersions("v20.21.32.36", "v20.21.32.36", 2, out moreThan);
-              if (moreThan == true)     Console.WriteLine("Package 2 are equals as expexted.");
+              CompareResult packageResult = CompareVersions("v20.21.32.36", "v20.21.32.36", 2, out moreThan);
+              if (packageResult == CompareResult.Equal) Console.WriteLine("Package 2 are equals as expexted.");
               else                      Console.WriteLine("Package 2 are not equal, ERROR.");  
             }
         }

@@ -52,18 +52,19 @@ public static class ZlibCompressor
         MemoryStream memoryStream = new MemoryStream();
         // Rewinds source first, so it must be seekable.
         source.Position = 0L;
-        Stream stream = new ZlibStream(memoryStream, CompressionMode.Decompress, level);
+        Stream stream = new ZlibStream(memoryStream, CompressionMode.Compress, level, true);
         byte[] array = new byte[255];
         int num;
         while ((num = source.Read(array, 0, array.Length)) != 0)
         {
             stream.Write(array, 0, num);
         }
+        // Closing the ZlibStream writes the zlib trailer; memoryStream is left open for the copy.
+        stream.Close();
         // The returned stream is left positioned at its end; callers must rewind before reading.
         MemoryStream memoryStream2 = new MemoryStream();
         memoryStream.WriteTo(memoryStream2);
         memoryStream.Close();
-        stream.Close();
         return memoryStream2;
     }
 

@@ -1,0 +1,6 @@
+public enum ConnectionEvent
+{
+  CONNECTED,
+  RX_BYTES,
+  DISCONNECTED
+}

@@ -1,0 +1,18 @@
+public enum FlashResult
+{
+  ErrorNone,
+  ErrorFileNotFound,
+  ErrorCannotReadFile,
+  ErrorFileLengthError,
+  ErrorChecksumMismatch,
+  ErrorCannotOpenComLine,
+  ErrorCannotTransferFile,
+  ErrorWrongFileType,
+  ErrorUnexpectedResponse,
+  ErrorCannotStartUpload,
+  ErrorCannotStartCompare,
+  ErrorCannotConfigure,
+  ErrorNoStartAck,
+  ErrorBlockNotAcknowledged,
+  ErrorCannotFinishUpload
+}

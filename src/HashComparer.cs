@@ -1,0 +1,10 @@
+/// <summary>
+/// Compares a device reply with the expected text, ignoring white space and line ends around them.
+/// </summary>
+public static class HashComparer
+{
+  public static bool bfg(string received, string expected)
+  {
+    return received.Trim() == expected.Trim();
+  }
+}

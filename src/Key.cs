@@ -1,0 +1,17 @@
+/// <summary>
+/// A key of KeyValueStore; afo() is its dictionary text.
+/// </summary>
+public sealed class Key
+{
+  private string name;
+
+  public Key(string name)
+  {
+    this.name = name;
+  }
+
+  public string afo()
+  {
+    return name;
+  }
+}

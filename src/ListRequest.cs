@@ -1,0 +1,12 @@
+/// <summary>
+/// A request for the list of a channel's components.
+/// </summary>
+public sealed class ListRequest : Request
+{
+  public ListRequest(ChannelId source, ChannelId target)
+  {
+    this.messageType = Message2.MessageType.REQUEST;
+    this.Add(source, target);
+    this.Finish();
+  }
+}
