@@ -283,6 +283,7 @@ public static class MessageTranslator {
 								if (header.ot() < 0 && format.IndexOf(StringTable.alu(-348919280)) == 0) {
 									header.os(0);
 									header.ot(StringTable.alu(-348919268));
+									format = header.awe();
 								}
 								isBlock = false;
 								if (format.IndexOf(StringTable.alu(-348919268)) >= 0 || format.IndexOf(StringTable.alu(-348919286)) >= 0 || format.IndexOf(StringTable.alu(-348919238)) >= 0 || format.IndexOf(StringTable.alu(-348919249)) >= 0) {
