@@ -87,7 +87,7 @@ public sealed class FirmwareFlasher
                     if (fwFile2.ajw.ajs != "FlashServer")
                     {
                         error = "This file does not appear to be a Flash Server file";
-                        FlashResult result = FlashResult.ErrorNone;
+                        FlashResult result = FlashResult.ErrorWrongFileType;
                         return result;
                     }
                     bool bReturn = this.SendCommand(fwFile2.ajw.ajt, fwFile2.ajx, out error);

@@ -77,10 +77,10 @@ public class FlasherTests : IClassFixture<FlashDevices>
     this.devices = devices;
   }
 
-  private static ScriptEntry Entry(string kind, string command, string reply = "OK")
+  private static ScriptEntry Entry(string kind, string command, string reply = "OK", string server = "FlashServer")
   {
     ScriptEntry entry = new ScriptEntry { ajv = kind, ajx = reply, ajy = "" };
-    entry.ajw.ajs = "FlashServer";
+    entry.ajw.ajs = server;
     entry.ajw.ajt = command;
     return entry;
   }
@@ -113,11 +113,12 @@ public class FlasherTests : IClassFixture<FlashDevices>
   [InlineData("7", true, "Full:AT+BAD Full:AT+VER", FlashResult.ErrorNone)]
   [InlineData("7", false, "Part:AT+BAD Full:AT+VER", FlashResult.ErrorNone)]
   [InlineData("9", false, "Full:AT+VER", FlashResult.ErrorCannotOpenComLine)]
+  [InlineData("7", false, "Full:AT+VER:OtherServer", FlashResult.ErrorWrongFileType)]
   public void VerifyEntriesAsksTheDeviceForEachFullEntry(string port, bool quiet, string entries, FlashResult expected)
   {
-    List<ScriptEntry> list = entries.Split(' ').Select(e => Entry(e.Split(':')[0], e.Split(':')[1])).ToList();
+    List<ScriptEntry> list = entries.Split(' ').Select(e => e.Split(':')).Select(p => Entry(p[0], p[1], "OK", p.Length > 2 ? p[2] : "FlashServer")).ToList();
     Assert.Equal(expected, new FirmwareFlasher(devices.Line(port), quiet).VerifyEntries(list, out string error));
-    Assert.Equal(expected == FlashResult.ErrorCannotTransferFile, error != string.Empty);
+    Assert.Equal(expected == FlashResult.ErrorCannotTransferFile || expected == FlashResult.ErrorWrongFileType, error != string.Empty);
   }
 
   [Fact]
