@@ -1,6 +1,6 @@
 /// <summary>
 /// Options of a frame: bcx is the timeout that overrides a request's own when not 0; aet and aex
-/// are the two values that PING and WINK set.
+/// are the two values that PING and WINK set; nothing in this library reads them back.
 /// </summary>
 public sealed class FrameOptions
 {
@@ -18,19 +18,9 @@ public sealed class FrameOptions
     this.timeout = timeout;
   }
 
-  public int aet()
-  {
-    return aetValue;
-  }
-
   public void aet(int value)
   {
     aetValue = value;
-  }
-
-  public int aex()
-  {
-    return aexValue;
   }
 
   public void aex(int value)

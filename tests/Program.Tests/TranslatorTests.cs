@@ -123,16 +123,15 @@ public class TranslatorTests
   }
 
   [Theory]
-  [InlineData(Frame.Operation.PING, 2)]
-  [InlineData(Frame.Operation.WINK, 1)]
-  public void PingAndWinkAskFixedComponentOnce(Frame.Operation op, int aex)
+  [InlineData(Frame.Operation.PING)]
+  [InlineData(Frame.Operation.WINK)]
+  public void PingAndWinkAskFixedComponentOnce(Frame.Operation op)
   {
     var f = F(op);
     f.agu.bcx(300);
     var m = Assert.Single(Run(f, H("258")));
     Assert.Equal("0001000201020001", X(m));
     Assert.Equal(300, m.rt);
-    Assert.Equal((1, aex), (f.agu.aet(), f.agu.aex()));
   }
 
   [Fact]
