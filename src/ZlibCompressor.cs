@@ -5,7 +5,7 @@ public static class ZlibCompressor
 {
     public static void CompressFile(string file, string target, CompressionLevel level)
     {
-        Stream stream = File.OpenRead(file);
+        using Stream stream = File.OpenRead(file);
         Stream stream2 = File.Create(target);
         ZlibCompressor.CompressStream(stream, ref stream2, level);
     }

@@ -28,6 +28,7 @@ public class StorageTests
       ZlibCompressor.DecompressFile(z, back);
       Assert.Equal(Data, File.ReadAllBytes(back));
       ZlibCompressor.CompressFile(src, z, CompressionLevel.BestCompression);
+      File.Open(src, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose(); // source closed again
       ZlibCompressor.DecompressFile(z, back);
       Assert.Equal(Data, File.ReadAllBytes(back));
     }
