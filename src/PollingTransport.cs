@@ -252,7 +252,7 @@ public sealed class PollingTransport : Transport {
 			response.rz = true;
 			response.so(message.aym());
 			response.sp(request.sq());
-			response.so(receivedBytes);
+			response.so(responseHeader.ns);
 			no((Transport.au)0, response);
 		}
 		else {
