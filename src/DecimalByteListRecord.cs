@@ -9,12 +9,12 @@ public sealed class DecimalByteListRecord : ByteListRecord
 
   public override string ToString()
   {
-    string retVal = "Content: ";
+    string retVal = "Content:";
 
-    // Values are joined with no separator between them.
+    // Each value is written in decimal after a space.
     foreach (byte x in items)
     {
-      retVal += "0x" + (int)x;
+      retVal += " " + (int)x;
     }
 
     return retVal;

@@ -174,7 +174,16 @@ public sealed class FirmwareFlasher
         // Create the serial port.
         this.pSerialPort = PortFactory.bgw(this.pComLine);
         this.pSerialPort.bgt();
-        result = this.UploadFile(fileList, out errorMessage);
+        try
+        {
+            result = this.UploadFile(fileList, out errorMessage);
+        }
+        catch (Exception)
+        {
+            this.pFirmwareStream.Close();
+            this.pSerialPort.bgr();
+            throw;
+        }
         if (result != FlashResult.ErrorNone)
         {
             this.pFirmwareStream.Close();
@@ -261,7 +270,7 @@ public sealed class FirmwareFlasher
             this.pSerialPort.ars(newComLine);
             return;
         }
-        // Nothing in UploadFile or Flash catches this, so it leaves Flash as an exception.
+        // Flash closes the port and the image stream and throws this on, so it leaves Flash as an exception.
         throw new ArgumentException("Serial Argument is unaccepted format for baud rate.");
     }
 

@@ -180,7 +180,7 @@ public sealed class SemanticVersion
               pos2 = int.Parse(verBuild2[i]);
               diff = checked(pos1 - pos2);
           }
-          catch (FormatException)
+          catch (Exception e) when (e is FormatException || e is OverflowException)
           {
               diff = string.Compare(verBuild1[i], verBuild2[i]);
           }
@@ -199,14 +199,14 @@ public sealed class SemanticVersion
     {
       string strReturn = strVersions;
 
-      if (package == 0)
+      if (package == 0 || strVersions.Length == 0)
       {
         return strVersions;
       }
 
       int pos = 0;
 
-      for (int i=0; i<package; i++)
+      for (int i=0; i<package && pos >= 0; i++)
       {
         pos = strVersions.IndexOf('.', pos+1);
       }
