@@ -9,9 +9,9 @@ public static class Example
     SemanticVersion.RunExamples();
 
     Frame frame = new Frame();
-    frame.bdo(Frame.Operation.SET);
-    frame.aha("1");
-    frame.ahb("2");
+    frame.SetOperation(Frame.Operation.SET);
+    frame.SetSource("1");
+    frame.SetTarget("2");
     frame.SetTestName("example");
     frame.SetFlashType(Frame.Operation.OPEN);
     Attribute2 label = new Attribute2();
@@ -25,7 +25,7 @@ public static class Example
       if (step is Request)
       {
         List<byte> bytes = new List<byte>();
-        new SerializableMessage(((Request)step).baw()).Write(bytes);
+        new SerializableMessage(((Request)step).GetEncoder()).Write(bytes);
         wire = " frame " + BitConverter.ToString(bytes.ToArray());
       }
       Console.WriteLine(step.Command + " " + step.GetType().Name + wire);

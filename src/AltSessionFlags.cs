@@ -12,17 +12,12 @@ public sealed class AltSessionFlags
     return headers.Count;
   }
 
-  public int awg()
-  {
-    return GetHeadersCount();
-  }
-
-  public void awh()
+  public void Clear()
   {
     headers.Clear();
   }
 
-  public Header pc(int index)
+  public Header GetHeader(int index)
   {
     return headers[index];
   }
@@ -30,10 +25,5 @@ public sealed class AltSessionFlags
   public void AddKVP(Header header)
   {
     headers.Add(header);
-  }
-
-  public void pc(Header header)
-  {
-    AddKVP(header);
   }
 }

@@ -34,8 +34,8 @@ public sealed class BufferedTransport : ConnectionBase
     public BufferedTransport(Dictionary<string,string> config): base()
     {
         
-        this.portNumber = Config.ir(config, "port", 0);
-        this.InputFilePath = Config.ir(config, "output_file", string.Empty);
+        this.portNumber = Config.Get(config, "port", 0);
+        this.InputFilePath = Config.Get(config, "output_file", string.Empty);
     }
 
     public override string GetName()
@@ -68,7 +68,7 @@ public sealed class BufferedTransport : ConnectionBase
             {
                 this.Active = false;
                 this.WorkerThread = null;
-                Logger2.aqc("(SerialLink) FAILED to create TCPlistener at port: " + ax);
+                Logger2.Error("(SerialLink) FAILED to create TCPlistener at port: " + ax);
                 throw new System.Exception("(SerialLink) FAILED to create TCPlistener at port: " + ax);
             }
 
@@ -91,22 +91,22 @@ public sealed class BufferedTransport : ConnectionBase
     protected override void OpenWithPort(int qx)
     {
         // This transport opens only through Open. Asking for a port always throws.
-        throw new InvalidOperationException(StringTable.alu(-348934225));
+        throw new InvalidOperationException(StringTable.Get(-348934225));
     }
 
     private void Run()
     {
         this.WorkerDone.Reset();
 
-        Logger2.aqh(StringTable.alu(-348934204) + this.GetLogName() + StringTable.alu(-348934174));
+        Logger2.Trace(StringTable.Get(-348934204) + this.GetLogName() + StringTable.Get(-348934174));
 
         // Events are raised on the worker thread. CONNECTED comes before polling starts and
         // DISCONNECTED after the loop ends.
-        this.art(ConnectionEvent.CONNECTED);
+        this.OnConnectionChanged(ConnectionEvent.CONNECTED);
 
         do
         {
-            if (this.arv())
+            if (this.HasListeners())
             {
                 this.HasPendingBytes = false;
 
@@ -117,7 +117,7 @@ public sealed class BufferedTransport : ConnectionBase
                 
                 if (this.HasPendingBytes)
                 {
-                    this.art(ConnectionEvent.RX_BYTES);
+                    this.OnConnectionChanged(ConnectionEvent.RX_BYTES);
                 }
             }
             else
@@ -135,11 +135,11 @@ public sealed class BufferedTransport : ConnectionBase
         while (this.Active);
 
 
-        Logger2.aqh(StringTable.alu(-348934204) + this.GetLogName() + StringTable.alu(-348934634));
+        Logger2.Trace(StringTable.Get(-348934204) + this.GetLogName() + StringTable.Get(-348934634));
 
-        this.art(ConnectionEvent.DISCONNECTED);
+        this.OnConnectionChanged(ConnectionEvent.DISCONNECTED);
 
-        Logger2.aqh(StringTable.alu(-348934204) + this.GetLogName() + StringTable.alu(-348934641));
+        Logger2.Trace(StringTable.Get(-348934204) + this.GetLogName() + StringTable.Get(-348934641));
 
         this.WorkerDone.Set();
         this.WorkerThread = null;
@@ -165,7 +165,7 @@ public sealed class BufferedTransport : ConnectionBase
             if (this.InputFilePath.Length > 0)
             {
                 string hw = System.IO.File.ReadAllText(this.InputFilePath, System.Text.Encoding.UTF8);
-                byte[] pp = ByteConverter.axb(hw);
+                byte[] pp = ByteConverter.AsciiHexToBytes(hw);
                 EnqueueBytes(pp);
             }
         }
@@ -267,7 +267,7 @@ public sealed class BufferedTransport : ConnectionBase
     {
         if (this.IsActive())
         {
-            Logger2.aqh(StringTable.alu(-348934620) + this.GetLogName() + StringTable.alu(-348934585));
+            Logger2.Trace(StringTable.Get(-348934620) + this.GetLogName() + StringTable.Get(-348934585));
 
             // Check if the thread is running.
             // Could be doing synchronus.
@@ -284,7 +284,7 @@ public sealed class BufferedTransport : ConnectionBase
                 this.WorkerDone.WaitOne();
             }
 
-            Logger2.aqh(StringTable.alu(-348934620) + this.GetLogName() + StringTable.alu(-348934545));
+            Logger2.Trace(StringTable.Get(-348934620) + this.GetLogName() + StringTable.Get(-348934545));
         }
     }
 
@@ -303,7 +303,7 @@ public sealed class BufferedTransport : ConnectionBase
     /// <param name="config">Configuration dictionary.</param>
     public static string FormatChannel(Dictionary<string, string> config)
     {
-        string bga = "port" + Config.ir(config, "port", 0).ToString();
+        string bga = "port" + Config.Get(config, "port", 0).ToString();
         return bga;
     }
 }

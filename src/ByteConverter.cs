@@ -32,29 +32,14 @@ public static class ByteConverter
     return bytes.ToArray();
   }
 
-  public static byte[] axb(string text)
-  {
-    return AsciiHexToBytes(text);
-  }
-
   public static string BytesToAscii(byte[] data)
   {
     return Encoding.ASCII.GetString(data);
   }
 
-  public static string qq(byte[] data)
-  {
-    return BytesToAscii(data);
-  }
-
   public static byte[] AsciiToBytes(string text)
   {
     return Encoding.ASCII.GetBytes(text);
-  }
-
-  public static byte[] qo(string text)
-  {
-    return AsciiToBytes(text);
   }
 
   public static string DumpHexString(byte[] data)

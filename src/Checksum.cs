@@ -18,7 +18,7 @@ public static class Checksum
   /// <summary>
   /// The checksum of length bytes of the stream from offset; the stream's position moves.
   /// </summary>
-  public static ushort jz(ref MemoryStream stream, long offset, long length)
+  public static ushort GetChecksumU16Bit(ref MemoryStream stream, long offset, long length)
   {
     byte[] data = new byte[length];
     stream.Position = offset;

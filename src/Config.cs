@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// </summary>
 public static class Config
 {
-  public static int ir(Dictionary<string, string> settings, string key, int defaultValue)
+  public static int Get(Dictionary<string, string> settings, string key, int defaultValue)
   {
     string value;
     if (settings != null && settings.TryGetValue(key, out value))
@@ -15,7 +15,7 @@ public static class Config
     return defaultValue;
   }
 
-  public static string ir(Dictionary<string, string> settings, string key, string defaultValue)
+  public static string Get(Dictionary<string, string> settings, string key, string defaultValue)
   {
     string value;
     if (settings != null && settings.TryGetValue(key, out value))

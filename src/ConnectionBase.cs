@@ -39,7 +39,7 @@ public abstract class ConnectionBase
 
   protected abstract void Configure(string comLine, Dictionary<string, string> settings);
 
-  protected void art(ConnectionEvent connectionEvent)
+  protected void OnConnectionChanged(ConnectionEvent connectionEvent)
   {
     Action<ConnectionBase, ConnectionEvent> listeners = ConnectionChanged;
     if (listeners != null)
@@ -51,27 +51,27 @@ public abstract class ConnectionBase
   /// <summary>
   /// True when someone listens to the link's events.
   /// </summary>
-  protected bool arv()
+  protected bool HasListeners()
   {
     return ConnectionChanged != null;
   }
 
-  public void bgt()
+  public void Connect()
   {
     Open();
   }
 
-  public void bgr()
+  public void Disconnect()
   {
     Close();
   }
 
-  public void art(byte[] buffer, int offset, int count)
+  public void Send(byte[] buffer, int offset, int count)
   {
     Write(buffer, offset, count);
   }
 
-  public int bgu(byte[] buffer, int offset, int count)
+  public int Receive(byte[] buffer, int offset, int count)
   {
     int taken = 0;
     while (taken < count && waiting.Count > 0)
@@ -89,10 +89,10 @@ public abstract class ConnectionBase
   /// <summary>
   /// Adds what has arrived to data.
   /// </summary>
-  public void ars(List<byte> data)
+  public void Receive(List<byte> data)
   {
     byte[] buffer = new byte[4096];
-    int count = bgu(buffer, 0, buffer.Length);
+    int count = Receive(buffer, 0, buffer.Length);
     for (int i = 0; i < count; i++)
     {
       data.Add(buffer[i]);
@@ -102,7 +102,7 @@ public abstract class ConnectionBase
   /// <summary>
   /// Changes the line settings, such as the speed of a serial line.
   /// </summary>
-  public void ars(string comLine)
+  public void Reconfigure(string comLine)
   {
     Configure(comLine, null);
   }
@@ -110,7 +110,7 @@ public abstract class ConnectionBase
   /// <summary>
   /// True while bytes wait to be read.
   /// </summary>
-  public bool __nf1dcf8fdea93f6252ef4b7e4()
+  public bool HasBytesWaiting()
   {
     if (waiting.Count == 0)
     {

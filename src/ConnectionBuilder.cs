@@ -6,7 +6,7 @@ public sealed class ConnectionBuilder : Request
 {
   public ConnectionBuilder(ChannelId dspm, ChannelId ldsp, ComponentId reserved)
   {
-    this.messageType = Message2.MessageType.Connect;
+    this.Command = Message2.MessageType.Connect;
     this.Add(dspm, ldsp);
     this.Add(reserved);
     this.Finish();
@@ -18,7 +18,7 @@ public sealed class ConnectionBuilder : Request
   public ConnectionBuilder(ref Message2 bm, ChannelId dspm, ChannelId ldsp, ComponentId reserved)
   {
     this.Prepend(ref bm);
-    this.messageType = Message2.MessageType.Connect;
+    this.Command = Message2.MessageType.Connect;
     this.Add(dspm, ldsp);
     this.Add(reserved);
     this.Finish();
@@ -32,7 +32,7 @@ public sealed class ConnectionBuilder : Request
     else
       this.Append(ref bm);
 
-    this.messageType = Message2.MessageType.Connect;
+    this.Command = Message2.MessageType.Connect;
     this.Add(dspm, ldsp);
     this.Add(reserved);
     this.Finish();
@@ -45,7 +45,7 @@ public sealed class ConnectionBuilder : Request
   {
     this.Prepend(ref bm);
 
-    this.messageType = Message2.MessageType.Connect;
+    this.Command = Message2.MessageType.Connect;
     this.Add(dspm, ldsp);
     this.Add(reserved);
     this.Finish();

@@ -7,7 +7,7 @@ public sealed class DefaultRequest : RequestBase
 
 	public DefaultRequest()
 	{
-		so(Message2.MessageKind.REQUEST);
+		SetKind(Message2.MessageKind.REQUEST);
 	}
 
 	public override PollResponse GetResponse()

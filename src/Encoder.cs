@@ -14,7 +14,7 @@ public sealed class Encoder
     this.message = message;
   }
 
-  public Identity xk()
+  public Identity GetIdentity()
   {
     return identity;
   }

@@ -39,7 +39,7 @@ public sealed class ErrorMessage : Message
 	/// </summary>
 	public override void WriteTo(List<byte> out_)
 	{
-		out_.Add(checked((byte)ms));
+		out_.Add(checked((byte)accessLevel));
 		out_.Add(checked((byte)status));
 		// A target of 0x0102 is written as 0x01, then 0x02.
 		out_.AddRange(ByteOrder.WriteUInt16BigEndian(checked((ushort)target)));
@@ -60,7 +60,7 @@ public sealed class ErrorMessage : Message
 
 	public override string ToString()
 	{
-		return avw() + StringTable.alu(-348921130) + target + StringTable.alu(-348921215) + status + StringTable.alu(-348921201);
+		return DescribeHeader() + StringTable.Get(-348921130) + target + StringTable.Get(-348921215) + status + StringTable.Get(-348921201);
 	}
 
 	public override ComponentId GetComponentId()

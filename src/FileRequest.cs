@@ -5,7 +5,7 @@ public sealed class FileRequest : Request
 {
   public FileRequest(byte[] data)
   {
-    this.messageType = Message2.MessageType.REQUEST;
+    this.Command = Message2.MessageType.REQUEST;
     this.data = data;
     this.Finish();
   }

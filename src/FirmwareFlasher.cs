@@ -25,17 +25,17 @@ public sealed class FirmwareFlasher
 
     private bool SendCommand(string sToSend, string sResponse, out string args)
     {
-        Logger2.apu(Logger2.LogLevel.Debug, "Sending " + sToSend);
+        Logger2.Write(Logger2.LogLevel.Debug, "Sending " + sToSend);
         args = string.Empty;
         List<byte> bytesReceived = null;
         string sReceived = null;
         bool result;
         try
         {
-            bytesReceived = this.pCommPort.qy(sToSend, false, false, out args);
-            sReceived = ByteConverter.qq(bytesReceived.ToArray());
-            Logger2.apu(Logger2.LogLevel.Debug, "RECEIVED: [" + sReceived + "] Expected: [" + sResponse + "]");
-            if (HashComparer.bfg(sReceived, sResponse))
+            bytesReceived = this.pCommPort.SendCommand(sToSend, false, false, out args);
+            sReceived = ByteConverter.BytesToAscii(bytesReceived.ToArray());
+            Logger2.Write(Logger2.LogLevel.Debug, "RECEIVED: [" + sReceived + "] Expected: [" + sResponse + "]");
+            if (HashComparer.Matches(sReceived, sResponse))
             {
                 result = true;
                 return result;
@@ -46,7 +46,7 @@ public sealed class FirmwareFlasher
         }
         catch (Exception ex)
         {
-            Logger2.apu(Logger2.LogLevel.Error, ex.Message);
+            Logger2.Write(Logger2.LogLevel.Error, ex.Message);
         }
         result = false;
         return result;
@@ -59,7 +59,7 @@ public sealed class FirmwareFlasher
         // Open the com port.
         try
         {
-            this.pCommPort.qz(this.pComLine);
+            this.pCommPort.Open(this.pComLine);
         }
         catch (Exception ex)
         {
@@ -67,7 +67,7 @@ public sealed class FirmwareFlasher
             return FlashResult.ErrorCannotOpenComLine;
         }
 
-        Logger2.apu(Logger2.LogLevel.Debug, "Putting module into command mode using AT+PCTL");
+        Logger2.Write(Logger2.LogLevel.Debug, "Putting module into command mode using AT+PCTL");
         if (this.pQuietMode)
         {
             Console.WriteLine("Entering command mode for Flash Server Port");
@@ -82,15 +82,15 @@ public sealed class FirmwareFlasher
             {
                 ScriptEntry fwFile2 = fwFragment;
                 // Only "Full" entries are checked, and all others are skipped.
-                if (fwFile2.ajv == "Full")
+                if (fwFile2.Kind == "Full")
                 {
-                    if (fwFile2.ajw.ajs != "FlashServer")
+                    if (fwFile2.Server.Name != "FlashServer")
                     {
                         error = "This file does not appear to be a Flash Server file";
                         FlashResult result = FlashResult.ErrorWrongFileType;
                         return result;
                     }
-                    bool bReturn = this.SendCommand(fwFile2.ajw.ajt, fwFile2.ajx, out error);
+                    bool bReturn = this.SendCommand(fwFile2.Server.Command, fwFile2.ExpectedReply, out error);
                     if (!bReturn)
                     {
                         Console.WriteLine(error);
@@ -118,8 +118,8 @@ public sealed class FirmwareFlasher
         }
         finally
         {
-            Logger2.apu(Logger2.LogLevel.Debug, "Closing Valrano Com port");
-            this.pCommPort.axx();
+            Logger2.Write(Logger2.LogLevel.Debug, "Closing Valrano Com port");
+            this.pCommPort.Close();
         }
         return FlashResult.ErrorNone;
     }
@@ -131,34 +131,34 @@ public sealed class FirmwareFlasher
         errorMessage = string.Empty;
         if (!File.Exists(imagePath))
         {
-            errorMessage = imagePath + StringTable.alu(-348931081);
+            errorMessage = imagePath + StringTable.Get(-348931081);
             return FlashResult.ErrorFileNotFound;
         }
-        Logger2.apu(Logger2.LogLevel.Debug, StringTable.alu(-348977663));
+        Logger2.Write(Logger2.LogLevel.Debug, StringTable.Get(-348977663));
         string loadMessage;
         // The image must be loaded before CompareHeaders, which reads pFirmwareStream.
         result = this.LoadImage(imagePath, out loadMessage);
         if (result != FlashResult.ErrorNone)
         {
-            errorMessage = StringTable.alu(-348977614) + imagePath;
+            errorMessage = StringTable.Get(-348977614) + imagePath;
             return result;
         }
 
         result = this.CompareHeaders();
         if (result != FlashResult.ErrorNone)
         {
-            errorMessage = StringTable.alu(-348977617);
+            errorMessage = StringTable.Get(-348977617);
             this.pFirmwareStream.Close();
             return result;
         }
 
-        Logger2.apu(Logger2.LogLevel.Debug, StringTable.alu(-348977590));
-        Logger2.apu(Logger2.LogLevel.Debug, StringTable.alu(-348977539));
+        Logger2.Write(Logger2.LogLevel.Debug, StringTable.Get(-348977590));
+        Logger2.Write(Logger2.LogLevel.Debug, StringTable.Get(-348977539));
         try
         {
             try
             {
-                this.pCommPort.qz(this.pComLine);
+                this.pCommPort.Open(this.pComLine);
             }
             catch (Exception ex)
             {
@@ -168,12 +168,12 @@ public sealed class FirmwareFlasher
         }
         finally
         {
-            this.pCommPort.axx();
+            this.pCommPort.Close();
         }
 
         // Create the serial port.
-        this.pSerialPort = PortFactory.bgw(this.pComLine);
-        this.pSerialPort.bgt();
+        this.pSerialPort = PortFactory.Create(this.pComLine);
+        this.pSerialPort.Connect();
         try
         {
             result = this.UploadFile(fileList, out errorMessage);
@@ -181,28 +181,28 @@ public sealed class FirmwareFlasher
         catch (Exception)
         {
             this.pFirmwareStream.Close();
-            this.pSerialPort.bgr();
+            this.pSerialPort.Disconnect();
             throw;
         }
         if (result != FlashResult.ErrorNone)
         {
             this.pFirmwareStream.Close();
-            this.pSerialPort.bgr();
+            this.pSerialPort.Disconnect();
             return result;
         }
 
         // From here on, each failure closes both the stream and pSerialPort before returning.
         if (!this.WriteConfiguration())
         {
-            this.pSerialPort.bgr();
+            this.pSerialPort.Disconnect();
             this.pFirmwareStream.Close();
-            errorMessage = StringTable.alu(-348977521);
+            errorMessage = StringTable.Get(-348977521);
             return FlashResult.ErrorCannotConfigure;
         }
 
         result = this.WriteImage(out errorMessage);
         this.pFirmwareStream.Close();
-        this.pSerialPort.bgr();
+        this.pSerialPort.Disconnect();
         return result;
     }
 
@@ -211,15 +211,15 @@ public sealed class FirmwareFlasher
     {
         errorMessage = string.Empty;
         HexCodec codec = new HexCodec();
-        codec.qk(true);
-        codec.ql(true);
-        codec.qm(true);
-        codec.qk(ByteConverter.axb(StringTable.alu(-348932841)));
+        codec.SetSkipSeparators(true);
+        codec.SetRefuseOddDigits(true);
+        codec.SetRewind(true);
+        codec.SetKey(ByteConverter.AsciiHexToBytes(StringTable.Get(-348932841)));
         try
         {
             this.pFirmwareStream = new MemoryStream();
-            codec.qk(imagePath, ref this.pFirmwareStream, true);
-            errorMessage = codec.qk();
+            codec.Load(imagePath, ref this.pFirmwareStream, true);
+            errorMessage = codec.GetMessage();
         }
         catch (Exception)
         {
@@ -242,7 +242,7 @@ public sealed class FirmwareFlasher
             return FlashResult.ErrorFileLengthError;
         }
         // The checksum covers everything except the last two bytes.
-        ushort calculatedHeader = Checksum.jz(ref this.pFirmwareStream, 0, fileLength - 2L);
+        ushort calculatedHeader = Checksum.GetChecksumU16Bit(ref this.pFirmwareStream, 0, fileLength - 2L);
         this.pFirmwareStream.Position = fileLength - 2L;
         // The trailer is stored high byte first, so trailer bytes 0x12, 0x34 must equal a computed
         // 0x1234.
@@ -266,8 +266,8 @@ public sealed class FirmwareFlasher
             // The whole matched text is replaced by the table string followed by the new rate.
             // Text outside the match stays as it was. The pattern is unanchored, so it can match
             // inside a longer line.
-            string newComLine = regex.Replace(this.pComLine, StringTable.alu(-348977453) + baudRate.ToString());
-            this.pSerialPort.ars(newComLine);
+            string newComLine = regex.Replace(this.pComLine, StringTable.Get(-348977453) + baudRate.ToString());
+            this.pSerialPort.Reconfigure(newComLine);
             return;
         }
         // Flash closes the port and the image stream and throws this on, so it leaves Flash as an exception.
@@ -278,58 +278,58 @@ public sealed class FirmwareFlasher
     private FlashResult UploadFile(List<ScriptEntry> fileList, out string errorMessage)
     {
         errorMessage = string.Empty;
-        Logger2.apu(Logger2.LogLevel.Debug, "Upload all firmware in list.");
+        Logger2.Write(Logger2.LogLevel.Debug, "Upload all firmware in list.");
         bool bReturnStatus;
         foreach (ScriptEntry entry in fileList)
         {
             ScriptEntry fwfile = entry;
             // Every entry must be a Full FlashServer entry. The first entry that isn't one ends
             // the upload with ErrorWrongFileType, and nothing is sent for it.
-            if (fwfile.ajv == "Full" && fwfile.ajw.ajs == "FlashServer")
+            if (fwfile.Kind == "Full" && fwfile.Server.Name == "FlashServer")
             {
-                string fileName = fwfile.ajw.ajs;
-                if (!string.IsNullOrEmpty(fwfile.ajy))
+                string fileName = fwfile.Server.Name;
+                if (!string.IsNullOrEmpty(fwfile.NameSuffix))
                 {
-                    // The name sent is "FlashServer", or "FlashServer-" followed by ajy when ajy
+                    // The name sent is "FlashServer", or "FlashServer-" followed by NameSuffix when NameSuffix
                     // is not empty.
-                    fileName = fileName + "-" + fwfile.ajy;
+                    fileName = fileName + "-" + fwfile.NameSuffix;
                 }
-                Logger2.apu(Logger2.LogLevel.Debug, "Uploading " + fileName);
+                Logger2.Write(Logger2.LogLevel.Debug, "Uploading " + fileName);
                 this.UploadString(fileName);
             }
             else
             {
-                Logger2.apu(Logger2.LogLevel.Error, StringTable.alu(-348977833) + fwfile.ajv + StringTable.alu(-348977799) + fwfile.ajw.ajs);
-                errorMessage = StringTable.alu(-348977817) + fwfile.ajv + StringTable.alu(-348977799) + fwfile.ajw.ajs;
+                Logger2.Write(Logger2.LogLevel.Error, StringTable.Get(-348977833) + fwfile.Kind + StringTable.Get(-348977799) + fwfile.Server.Name);
+                errorMessage = StringTable.Get(-348977817) + fwfile.Kind + StringTable.Get(-348977799) + fwfile.Server.Name;
                 return FlashResult.ErrorWrongFileType;
             }
-            Logger2.apu(Logger2.LogLevel.Debug, StringTable.alu(-348977759));
+            Logger2.Write(Logger2.LogLevel.Debug, StringTable.Get(-348977759));
             string response = string.Empty;
             // This waits 3 seconds for the reply before reading anything. Whatever has arrived by
             // then is read and joined into one string, and that string is compared.
             Thread.Sleep(3000);
-            while (this.pSerialPort.__nf1dcf8fdea93f6252ef4b7e4())
+            while (this.pSerialPort.HasBytesWaiting())
             {
                 List<byte> bytesReturned = new List<byte>();
-                this.pSerialPort.ars(bytesReturned);
-                response += ByteConverter.qq(bytesReturned.ToArray());
+                this.pSerialPort.Receive(bytesReturned);
+                response += ByteConverter.BytesToAscii(bytesReturned.ToArray());
             }
-            Logger2.apu(Logger2.LogLevel.Debug, StringTable.alu(-348977697) + response + "] Expected: [" + fwfile.ajx);
-            if (!HashComparer.bfg(response, fwfile.ajx))
+            Logger2.Write(Logger2.LogLevel.Debug, StringTable.Get(-348977697) + response + "] Expected: [" + fwfile.ExpectedReply);
+            if (!HashComparer.Matches(response, fwfile.ExpectedReply))
             {
-                Logger2.apu(Logger2.LogLevel.Error, "Unexpected Result: [" + response + "] Expected: [" + fwfile.ajx);
-                errorMessage = "Unexpected Result: [" + response + "] Expected: [" + fwfile.ajx;
+                Logger2.Write(Logger2.LogLevel.Error, "Unexpected Result: [" + response + "] Expected: [" + fwfile.ExpectedReply);
+                errorMessage = "Unexpected Result: [" + response + "] Expected: [" + fwfile.ExpectedReply;
                 return FlashResult.ErrorUnexpectedResponse;
             }
-            Logger2.apu(Logger2.LogLevel.Debug, StringTable.alu(-348977671));
+            Logger2.Write(Logger2.LogLevel.Debug, StringTable.Get(-348977671));
         }
         Thread.Sleep(150);
-        Logger2.apu(Logger2.LogLevel.Debug, "Switching To Upload Mode.");
+        Logger2.Write(Logger2.LogLevel.Debug, "Switching To Upload Mode.");
         // The speed changes only after every entry has been answered. The 150 ms pauses come
         // before and after the switch, and the flag byte is sent at the new rate.
         this.SetTelegBaud(38400);
         Thread.Sleep(150);
-        Logger2.apu(Logger2.LogLevel.Debug, "Upload Zero Flag.");
+        Logger2.Write(Logger2.LogLevel.Debug, "Upload Zero Flag.");
         byte[] uploadFlag = new byte[]
         {
             5
@@ -343,7 +343,7 @@ public sealed class FirmwareFlasher
             errorMessage = "Failed To Receive ACK";
             return FlashResult.ErrorCannotStartUpload;
         }
-        Logger2.apu(Logger2.LogLevel.Debug, "Switching To Compare Mode.");
+        Logger2.Write(Logger2.LogLevel.Debug, "Switching To Compare Mode.");
         byte[] compareByte = new byte[]
         {
             72
@@ -382,7 +382,7 @@ public sealed class FirmwareFlasher
         };
         byte[] fragHeaderByte = new byte[4];
         uint totalRead = 0u;
-        Logger2.apu(Logger2.LogLevel.Debug, StringTable.alu(-348977987));
+        Logger2.Write(Logger2.LogLevel.Debug, StringTable.Get(-348977987));
         // totalRead is the start offset of fragment i. A header goes out for each fragment that
         // starts inside the image. For example, a 10000-byte image gets headers 0, 1 and 2, which
         // start at 0, 4096 and 8192. There are at most 16 headers, covering 524288 bytes in all.
@@ -418,14 +418,14 @@ public sealed class FirmwareFlasher
         byte[] endBytes = new byte[] { 80, 85, 170, 85, 170, 178 };
         byte checksum = 80;
         errorMessage = string.Empty;
-        Logger2.apu(Logger2.LogLevel.Debug, StringTable.alu(-348978004));
+        Logger2.Write(Logger2.LogLevel.Debug, StringTable.Get(-348978004));
         commandBytes[0] = 67;
         // Blocks are sent only after this single start byte is acknowledged.
         this.UploadByte(commandBytes, 1);
         bool gotAck = this.GetAckNack(3000);
         if (!gotAck)
         {
-            errorMessage = StringTable.alu(-348977954);
+            errorMessage = StringTable.Get(-348977954);
             return FlashResult.ErrorNoStartAck;
         }
         this.pFirmwareStream.Position = 0L;
@@ -456,7 +456,7 @@ public sealed class FirmwareFlasher
             gotAck = this.GetAckNack(3000);
             if (!gotAck)
             {
-                errorMessage = StringTable.alu(-348977954);
+                errorMessage = StringTable.Get(-348977954);
                 return FlashResult.ErrorBlockNotAcknowledged;
             }
         }
@@ -464,15 +464,15 @@ public sealed class FirmwareFlasher
         // locally and never transmitted.
         if (fileLength - bytesSent != 2L)
         {
-            errorMessage = StringTable.alu(-348977926);
+            errorMessage = StringTable.Get(-348977926);
             return FlashResult.ErrorFileLengthError;
         }
-        Logger2.apu(Logger2.LogLevel.Debug, StringTable.alu(-348976371));
+        Logger2.Write(Logger2.LogLevel.Debug, StringTable.Get(-348976371));
         this.UploadByte(endBytes, 6);
         gotAck = this.GetAckNack(3000);
         if (!gotAck)
         {
-            errorMessage = StringTable.alu(-348976344);
+            errorMessage = StringTable.Get(-348976344);
             return FlashResult.ErrorCannotFinishUpload;
         }
         return FlashResult.ErrorNone;
@@ -488,9 +488,9 @@ public sealed class FirmwareFlasher
         byte[] returnBytes = new byte[1];
         do
         {
-            if (this.pSerialPort.__nf1dcf8fdea93f6252ef4b7e4())
+            if (this.pSerialPort.HasBytesWaiting())
             {
-                bytesRead = this.pSerialPort.bgu(returnBytes, 0, returnBytes.Length);
+                bytesRead = this.pSerialPort.Receive(returnBytes, 0, returnBytes.Length);
                 // Only a single byte of value 6 ends the wait. Any other byte is read and dropped,
                 // and polling goes on until the timeout.
                 if (bytesRead == 1 && returnBytes[0] == 6)
@@ -509,12 +509,12 @@ public sealed class FirmwareFlasher
 
     private void UploadByte(byte[] firmwareBytes, int length)
     {
-        this.pSerialPort.art(firmwareBytes, 0, length);
+        this.pSerialPort.Send(firmwareBytes, 0, length);
     }
 
     private void UploadString(string text)
     {
-        byte[] sendBytes = ByteConverter.qo(text);
+        byte[] sendBytes = ByteConverter.AsciiToBytes(text);
         this.UploadByte(sendBytes, sendBytes.Length);
     }
 }

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// A protocol frame: type, channel, addressing, operation, labels and test settings. Each pair of
-/// methods of one name gets and sets one value; bdj() and GetLabels() are one list.
+/// A protocol frame: type, channel, addressing, operation, labels and test settings.
 /// </summary>
 public sealed class Frame
 {
@@ -23,7 +22,7 @@ public sealed class Frame
     CLOSE
   }
 
-  public FrameOptions agu = new FrameOptions();
+  public FrameOptions Options = new FrameOptions();
 
   private string type;
   private string channel;
@@ -37,42 +36,37 @@ public sealed class Frame
   private string testName;
   private Operation flashType;
 
-  public string agw() { return type; }
-  public void agw(string value) { type = value; }
+  public string GetTypeName() { return type; }
+  public void SetTypeName(string value) { type = value; }
 
-  public string agy() { return channel; }
-  public void agy(string value) { channel = value; }
+  public string GetChannel() { return channel; }
+  public void SetChannel(string value) { channel = value; }
 
   public string agz() { return agzValue; }
   public void agz(string value) { agzValue = value; }
 
-  public string aha() { return source; }
-  public void aha(string value) { source = value; }
+  public string GetSource() { return source; }
+  public void SetSource(string value) { source = value; }
 
-  public string ahb() { return target; }
-  public void ahb(string value) { target = value; }
+  public string GetTarget() { return target; }
+  public void SetTarget(string value) { target = value; }
 
-  public Operation bdo() { return operation; }
-  public void bdo(Operation value) { operation = value; }
+  public Operation GetOperation() { return operation; }
+  public void SetOperation(Operation value) { operation = value; }
 
   public List<Attribute2> GetLabels()
   {
     return labels;
   }
 
-  public List<Attribute2> bdj()
-  {
-    return GetLabels();
-  }
-
   /// <summary>
   /// The request that a VALUE frame answers.
   /// </summary>
-  public Message2 bdz() { return request; }
-  public void bdz(Message2 value) { request = value; }
+  public Message2 GetAnsweredRequest() { return request; }
+  public void SetAnsweredRequest(Message2 value) { request = value; }
 
-  public int bea() { return sequence; }
-  public void bea(int value) { sequence = value; }
+  public int GetSequence() { return sequence; }
+  public void SetSequence(int value) { sequence = value; }
 
   public string GetTestName() { return testName; }
   public void SetTestName(string value) { testName = value; }

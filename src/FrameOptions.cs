@@ -1,5 +1,5 @@
 /// <summary>
-/// Options of a frame: bcx is the timeout that overrides a request's own when not 0; aet and aex
+/// Options of a frame: the timeout that overrides a request's own when not 0; aet and aex
 /// are the two values that PING and WINK set; nothing in this library reads them back.
 /// </summary>
 public sealed class FrameOptions
@@ -8,12 +8,12 @@ public sealed class FrameOptions
   private int aetValue;
   private int aexValue;
 
-  public int bcx()
+  public int GetTimeout()
   {
     return timeout;
   }
 
-  public void bcx(int timeout)
+  public void SetTimeout(int timeout)
   {
     this.timeout = timeout;
   }

@@ -3,7 +3,7 @@
 /// </summary>
 public static class HashComparer
 {
-  public static bool bfg(string received, string expected)
+  public static bool Matches(string received, string expected)
   {
     return received.Trim() == expected.Trim();
   }

@@ -2,22 +2,22 @@ using System.Collections.Generic;
 
 /// <summary>
 /// One header of a test step: its name (the component), label, header text, values and the
-/// settings that shape its request. Value and ns are one list of values.
+/// settings that shape its request.
 /// </summary>
 public sealed class Header
 {
   public string Label;
-  public List<byte> ns = new List<byte>();
-  public HeaderKind nr = new HeaderKind(string.Empty);
-  public string ny;
-  public string ob;
-  public string oc;
+  public List<byte> Value = new List<byte>();
+  public HeaderKind Kind = new HeaderKind(string.Empty);
+  public string ErrorText;
+  public string Source;
+  public string Target;
   public int of;
-  public int oi;
-  public int ok;
-  public int ol;
+  public int ElapsedMs;
+  public int TimeoutMs;
+  public int QuietGapMs;
   public int oo;
-  public int op;
+  public int ListIndex;
 
   internal string text;
   private string name;
@@ -37,17 +37,17 @@ public sealed class Header
     if (other != null)
     {
       Label = other.Label;
-      ns = new List<byte>(other.ns);
-      nr = other.nr;
-      ny = other.ny;
-      ob = other.ob;
-      oc = other.oc;
+      Value = new List<byte>(other.Value);
+      Kind = other.Kind;
+      ErrorText = other.ErrorText;
+      Source = other.Source;
+      Target = other.Target;
       of = other.of;
-      oi = other.oi;
-      ok = other.ok;
-      ol = other.ol;
+      ElapsedMs = other.ElapsedMs;
+      TimeoutMs = other.TimeoutMs;
+      QuietGapMs = other.QuietGapMs;
       oo = other.oo;
-      op = other.op;
+      ListIndex = other.ListIndex;
       text = other.text;
       name = other.name;
       format = other.format;
@@ -58,13 +58,7 @@ public sealed class Header
   public Header(string bank, List<byte> values)
   {
     this.name = bank;
-    this.ns = values;
-  }
-
-  public List<byte> Value
-  {
-    get { return ns; }
-    set { ns = value; }
+    this.Value = values;
   }
 
   public string GetHeaderText()
@@ -72,17 +66,17 @@ public sealed class Header
     return text;
   }
 
-  public string awa()
+  public string GetName()
   {
     return name;
   }
 
-  public string awe()
+  public string GetFormat()
   {
     return format;
   }
 
-  public void ot(string format)
+  public void SetFormat(string format)
   {
     this.format = format;
   }
@@ -90,18 +84,18 @@ public sealed class Header
   /// <summary>
   /// The header's index; -1 when it has none.
   /// </summary>
-  public int ot()
+  public int GetIndex()
   {
     return index;
   }
 
-  public void os(int index)
+  public void SetIndex(int index)
   {
     this.index = index;
   }
 
-  public void os(List<byte> values)
+  public void SetValue(List<byte> values)
   {
-    ns = new List<byte>(values);
+    Value = new List<byte>(values);
   }
 }

@@ -10,7 +10,7 @@ public sealed class HeaderKind
     this.kind = kind;
   }
 
-  public string nd()
+  public string GetName()
   {
     return kind;
   }

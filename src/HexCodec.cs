@@ -15,7 +15,7 @@ public sealed class HexCodec
   /// <summary>
   /// When set, characters that are not hex digits are passed over; else they are refused.
   /// </summary>
-  public void qk(bool skip)
+  public void SetSkipSeparators(bool skip)
   {
     skipSeparators = skip;
   }
@@ -23,7 +23,7 @@ public sealed class HexCodec
   /// <summary>
   /// When set, an odd count of hex digits is refused; else the last digit is dropped.
   /// </summary>
-  public void ql(bool refuse)
+  public void SetRefuseOddDigits(bool refuse)
   {
     refuseOddDigits = refuse;
   }
@@ -31,12 +31,12 @@ public sealed class HexCodec
   /// <summary>
   /// When set, the stream is rewound after loading.
   /// </summary>
-  public void qm(bool rewindAfter)
+  public void SetRewind(bool rewindAfter)
   {
     rewind = rewindAfter;
   }
 
-  public void qk(byte[] key)
+  public void SetKey(byte[] key)
   {
     this.key = key;
   }
@@ -44,7 +44,7 @@ public sealed class HexCodec
   /// <summary>
   /// Writes the image's bytes to output, after what it holds unless clear is set.
   /// </summary>
-  public void qk(string path, ref MemoryStream output, bool clear)
+  public void Load(string path, ref MemoryStream output, bool clear)
   {
     string text = File.ReadAllText(path);
     int digits = 0;
@@ -80,7 +80,7 @@ public sealed class HexCodec
     message = image.Length + " bytes read from " + path;
   }
 
-  public string qk()
+  public string GetMessage()
   {
     return message;
   }

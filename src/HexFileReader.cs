@@ -11,10 +11,10 @@ public sealed class HexFileReader
 
   private ConnectionBase link;
 
-  public void qz(string comLine)
+  public void Open(string comLine)
   {
-    link = PortFactory.bgw(comLine);
-    link.bgt();
+    link = PortFactory.Create(comLine);
+    link.Connect();
   }
 
   /// <summary>
@@ -23,11 +23,11 @@ public sealed class HexFileReader
   /// keepLineEnd is set. A reply that does not end in time is returned as it stands, and error says
   /// so.
   /// </summary>
-  public List<byte> qy(string command, bool hexCommand, bool keepLineEnd, out string error)
+  public List<byte> SendCommand(string command, bool hexCommand, bool keepLineEnd, out string error)
   {
     error = string.Empty;
-    byte[] bytes = hexCommand ? ByteConverter.axb(command) : ByteConverter.qo(command + "\r");
-    link.art(bytes, 0, bytes.Length);
+    byte[] bytes = hexCommand ? ByteConverter.AsciiHexToBytes(command) : ByteConverter.AsciiToBytes(command + "\r");
+    link.Send(bytes, 0, bytes.Length);
     List<byte> reply = new List<byte>();
     DateTime start = DateTime.Now;
     while (!reply.Contains((byte)'\n'))
@@ -37,9 +37,9 @@ public sealed class HexFileReader
         error = "No reply to " + command;
         return reply;
       }
-      if (link.__nf1dcf8fdea93f6252ef4b7e4())
+      if (link.HasBytesWaiting())
       {
-        link.ars(reply);
+        link.Receive(reply);
       }
       else
       {
@@ -53,11 +53,11 @@ public sealed class HexFileReader
     return reply;
   }
 
-  public void axx()
+  public void Close()
   {
     if (link != null)
     {
-      link.bgr();
+      link.Disconnect();
     }
   }
 }

@@ -31,7 +31,7 @@ public sealed class Identity
   /// <summary>
   /// Turns the identity round for an answer: source and target change places.
   /// </summary>
-  public void azs()
+  public void Reverse()
   {
     ChannelId first = source;
     source = target;

@@ -1,5 +1,5 @@
 /// <summary>
-/// A key of KeyValueStore; afo() is its dictionary text.
+/// A key of KeyValueStore; GetName() is its dictionary text.
 /// </summary>
 public sealed class Key
 {
@@ -10,7 +10,7 @@ public sealed class Key
     this.name = name;
   }
 
-  public string afo()
+  public string GetName()
   {
     return name;
   }

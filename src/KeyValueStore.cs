@@ -42,18 +42,18 @@ public sealed class KeyValueStore {
 				return key;
 			}
 		}
-		throw new IndexOutOfRangeException(StringTable.alu(-348944011));
+		throw new IndexOutOfRangeException(StringTable.Get(-348944011));
 	}
 
 	/// <summary>
 	/// Dictionary.Add throws ArgumentException if the key is already present.
 	/// </summary>
 	public void Add(Key key, string value) {
-		entries.Add(key.afo(), value);
+		entries.Add(key.GetName(), value);
 	}
 
 	public string Get(Key key) {
-		return entries[key.afo()];
+		return entries[key.GetName()];
 	}
 
 	public string GetByKey(string key) {
@@ -61,6 +61,6 @@ public sealed class KeyValueStore {
 	}
 
 	public bool ContainsKey(Key key) {
-		return entries.ContainsKey(key.afo());
+		return entries.ContainsKey(key.GetName());
 	}
 }

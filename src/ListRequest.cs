@@ -5,7 +5,7 @@ public sealed class ListRequest : Request
 {
   public ListRequest(ChannelId source, ChannelId target)
   {
-    this.messageType = Message2.MessageType.REQUEST;
+    this.Command = Message2.MessageType.REQUEST;
     this.Add(source, target);
     this.Finish();
   }

@@ -5,6 +5,6 @@ public static class Logger
 {
   public static void AddMessage(string text)
   {
-    Logger2.aqh(text);
+    Logger2.Trace(text);
   }
 }

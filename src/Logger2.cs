@@ -24,7 +24,7 @@ public static class Logger2
     }
   }
 
-  public static void apu(LogLevel level, string text)
+  public static void Write(LogLevel level, string text)
   {
     lock (gate)
     {
@@ -32,18 +32,13 @@ public static class Logger2
     }
   }
 
-  public static void aqh(string text)
+  public static void Trace(string text)
   {
-    apu(LogLevel.Debug, text);
+    Write(LogLevel.Debug, text);
   }
 
-  public static void aqb(string text)
+  public static void Error(string text)
   {
-    apu(LogLevel.Error, text);
-  }
-
-  public static void aqc(string text)
-  {
-    apu(LogLevel.Error, text);
+    Write(LogLevel.Error, text);
   }
 }

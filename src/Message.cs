@@ -19,19 +19,9 @@ public abstract class Message
     this.accessLevel = accessLevel;
   }
 
-  protected AccessLevel ms
-  {
-    get { return accessLevel; }
-  }
-
   public string DescribeHeader()
   {
     return accessLevel.ToString();
-  }
-
-  public string avw()
-  {
-    return DescribeHeader();
   }
 
   public virtual void WriteTo(List<byte> data)

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// A step of a test plan or a protocol message. sm, Command and messageType are one message type;
-/// GetHeaderInfo and ayh are one header collection; SetTest and so(Frame) set one frame.
+/// A step of a test plan or a protocol message.
 /// </summary>
 public abstract class Message2
 {
@@ -33,16 +32,16 @@ public abstract class Message2
 
   public delegate void MessageCallback(object sender, List<byte> data);
 
-  public MessageType sm;
+  public MessageType Command;
   public bool DisableHeaders;
   public List<byte> Data;
   public Header Headers;
   public int rs;
-  public int rt;
+  public int Timeout;
   public bool rn;
-  public bool rz;
+  public bool Handled;
   public bool sa;
-  public string sb;
+  public string ErrorText;
   public bool sc;
 
   private AltSessionFlags headerInfo = new AltSessionFlags();
@@ -54,29 +53,12 @@ public abstract class Message2
   private string resultText;
   private int sequence;
 
-  public MessageType Command
-  {
-    get { return sm; }
-    set { sm = value; }
-  }
-
-  public MessageType messageType
-  {
-    get { return sm; }
-    set { sm = value; }
-  }
-
   public void SetTest(Frame frame)
   {
     this.frame = frame;
   }
 
-  public void so(Frame frame)
-  {
-    SetTest(frame);
-  }
-
-  public Frame aym()
+  public Frame GetTest()
   {
     return frame;
   }
@@ -86,7 +68,7 @@ public abstract class Message2
     this.name = name;
   }
 
-  public string ayj()
+  public string GetName()
   {
     return name;
   }
@@ -96,17 +78,12 @@ public abstract class Message2
     return headerInfo;
   }
 
-  public AltSessionFlags ayh()
-  {
-    return GetHeaderInfo();
-  }
-
-  public void so(MessageKind kind)
+  public void SetKind(MessageKind kind)
   {
     this.kind = kind;
   }
 
-  public MessageKind ayp()
+  public MessageKind GetKind()
   {
     return kind;
   }
@@ -116,7 +93,7 @@ public abstract class Message2
     this.callback = callback;
   }
 
-  public MessageCallback ayq()
+  public MessageCallback GetCallback()
   {
     return callback;
   }
@@ -124,15 +101,15 @@ public abstract class Message2
   /// <summary>
   /// The message type's name, at least three characters.
   /// </summary>
-  public string ayt()
+  public string GetTypeName()
   {
-    return sm.ToString();
+    return Command.ToString();
   }
 
   /// <summary>
   /// Keeps its own copy of the bytes.
   /// </summary>
-  public void so(List<byte> data)
+  public void SetData(List<byte> data)
   {
     Data = new List<byte>(data);
   }
@@ -140,28 +117,28 @@ public abstract class Message2
   /// <summary>
   /// Sets the result: a code and its text.
   /// </summary>
-  public void so(int code, string text)
+  public void SetResult(int code, string text)
   {
     resultCode = code;
     resultText = text;
   }
 
-  public int ayo()
+  public int GetResultCode()
   {
     return resultCode;
   }
 
-  public string ayn()
+  public string GetResultText()
   {
     return resultText;
   }
 
-  public void sp(int sequence)
+  public void SetSequence(int sequence)
   {
     this.sequence = sequence;
   }
 
-  public int sq()
+  public int GetSequence()
   {
     return sequence;
   }

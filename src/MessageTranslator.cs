@@ -15,48 +15,48 @@ public static class MessageTranslator {
 	/// </summary>
 	public static Frame DescribeMessage(Message2 message) {
 		Frame frame = new Frame();
-		switch (message.sm) {
+		switch (message.Command) {
 			case Message2.MessageType.REQUEST: {
-				frame.agw(StringTable.alu(-348926025));
+				frame.SetTypeName(StringTable.Get(-348926025));
 				break;
 			}
 
 			case Message2.MessageType.RESPONSE: {
-				frame.agw(StringTable.alu(-348926047));
+				frame.SetTypeName(StringTable.Get(-348926047));
 				break;
 			}
 
 			case Message2.MessageType.TRANSPARENT: {
-				frame.agw(StringTable.alu(-348933170));
+				frame.SetTypeName(StringTable.Get(-348933170));
 				break;
 			}
 
 			case Message2.MessageType.FLOW: {
-				frame.agw(StringTable.alu(-348926037));
+				frame.SetTypeName(StringTable.Get(-348926037));
 				break;
 			}
 
 			case Message2.MessageType.ERROR: {
-				frame.agw(StringTable.alu(-348925996));
+				frame.SetTypeName(StringTable.Get(-348925996));
 				break;
 			}
 		}
-		if (message.ayp() == Message2.MessageKind.REQUEST) {
+		if (message.GetKind() == Message2.MessageKind.REQUEST) {
 			Request request = (Request)message;
-			frame.aha(request.baz().ToString());
-			frame.ahb(request.xt().ToString());
+			frame.SetSource(request.GetSource().ToString());
+			frame.SetTarget(request.GetTarget().ToString());
 		}
-		else if (message.ayp() == Message2.MessageKind.RESPONSE) {
+		else if (message.GetKind() == Message2.MessageKind.RESPONSE) {
 			ResponseMessage response = (ResponseMessage)message;
-			frame.aha(((ushort)response.bbo()).ToString());
-			frame.ahb(((ushort)response.bbr()).ToString());
+			frame.SetSource(((ushort)response.GetSource()).ToString());
+			frame.SetTarget(((ushort)response.GetTarget()).ToString());
 		}
 		return frame;
 	}
 
 	/// <summary>
 	/// Only GET and SET frames produce a message; every other operation returns null. Only the
-	/// first entry of bdj() is read. When it is empty, the component is 0 and the write data is
+	/// first label is read. When it is empty, the component is 0 and the write data is
 	/// null.
 	/// </summary>
 	public static Message2 ParseMessage(Frame frame) {
@@ -64,67 +64,68 @@ public static class MessageTranslator {
 		ChannelId source = (ChannelId)(ushort)0;
 		ChannelId target = (ChannelId)(ushort)0;
 		ushort component = 0;
-		Frame.Operation operation = frame.bdo();
-		Logger2.aqh(StringTable.alu(-348920766));
+		Frame.Operation operation = frame.GetOperation();
+		Logger2.Trace(StringTable.Get(-348920766));
 		if (operation == Frame.Operation.GET || operation == Frame.Operation.SET) {
-			source = (ChannelId)frame.aha();
-			target = (ChannelId)frame.ahb();
+			source = (ChannelId)frame.GetSource();
+			target = (ChannelId)frame.GetTarget();
 		}
 		switch (operation) {
 			case Frame.Operation.GET: {
-				if (frame.bdj().Count > 0) {
-					component = (ushort)(ComponentId)frame.bdj()[0].acs;
+				if (frame.GetLabels().Count > 0) {
+					component = (ushort)(ComponentId)frame.GetLabels()[0].Bank;
 				}
 				message = new ConnectionBuilder(source, target, (ComponentId)component);
 				break;
 			}
 			case Frame.Operation.SET: {
 				byte[] data = null;
-				if (frame.bdj().Count > 0) {
-					component = (ushort)(ComponentId)frame.bdj()[0].acs;
-					data = ByteConverter.axb(frame.bdj()[0].act);
+				if (frame.GetLabels().Count > 0) {
+					component = (ushort)(ComponentId)frame.GetLabels()[0].Bank;
+					data = ByteConverter.AsciiHexToBytes(frame.GetLabels()[0].Headers);
 				}
 				message = new SetRequest(source, target, (ComponentId)component, data);
 				break;
 			}
 		}
 		if (message != null) {
-			if (frame.bdj().Count > 0) {
-				message.rs = frame.bdj()[0].adf;
+			if (frame.GetLabels().Count > 0) {
+				message.rs = frame.GetLabels()[0].adf;
 			}
-			// A zero value from the frame leaves the message's own rt in place.
-			if (frame.agu.bcx() != 0) {
-				message.rt = frame.agu.bcx();
+			// A zero value from the frame leaves the message's own timeout in place.
+			if (frame.Options.GetTimeout() != 0) {
+				message.Timeout = frame.Options.GetTimeout();
 			}
 		}
 		return message;
 	}
 
 	/// <summary>
-	/// The null check comes after AttachHeader because the message is passed by reference. ayt()
-	/// must return at least three characters, or Substring throws ArgumentOutOfRangeException.
+	/// The null check comes after AttachHeader because the message is passed by reference.
+	/// GetTypeName() must return at least three characters, or Substring throws
+	/// ArgumentOutOfRangeException.
 	/// </summary>
 	private static void AddRequest(ref Frame frame, ref Header header, ref Message2 message, ref List<Message2> messages) {
 		NodeBuilder.AttachHeader(ref header, ref message);
 		if (message != null) {
 			message.rs = header.of;
-			if (frame.agu.bcx() != 0) {
-				message.rt = frame.agu.bcx();
+			if (frame.Options.GetTimeout() != 0) {
+				message.Timeout = frame.Options.GetTimeout();
 			}
 			int valueCount = 0;
-			if (header.ns != null) {
-				valueCount = header.ns.Count;
+			if (header.Value != null) {
+				valueCount = header.Value.Count;
 			}
 			// The list count before Add is the index this message will take.
 			string position = messages.Count.ToString();
-			Logger2.aqh((((((((((StringTable.alu(-348920644) + position) + StringTable.alu(-348926496)) + message.ayt().Substring(0, 3)) + StringTable.alu(-348927666)) + message.ayj()) + StringTable.alu(-348920630)) + header.awa()) + StringTable.alu(-348920583)) + valueCount.ToString()));
+			Logger2.Trace((((((((((StringTable.Get(-348920644) + position) + StringTable.Get(-348926496)) + message.GetTypeName().Substring(0, 3)) + StringTable.Get(-348927666)) + message.GetName()) + StringTable.Get(-348920630)) + header.GetName()) + StringTable.Get(-348920583)) + valueCount.ToString()));
 			messages.Add(message);
 		}
 	}
 
 	private static void AddIdentityRequest(ref Frame frame, ref List<Message2> messages, ChannelId source, ChannelId target, string identity) {
 		Header header = new Header(identity);
-		Message2 message = new ConnectionBuilder(source, target, (ComponentId)header.awa());
+		Message2 message = new ConnectionBuilder(source, target, (ComponentId)header.GetName());
 		AddRequest(ref frame, ref header, ref message, ref messages);
 	}
 
@@ -150,17 +151,17 @@ public static class MessageTranslator {
 		bool useDefault;
 		bool typed;
 		AltSessionFlags group = new AltSessionFlags();
-		operation = frame.bdo();
+		operation = frame.GetOperation();
 		if (operation == Frame.Operation.GET || operation == Frame.Operation.PING || operation == Frame.Operation.WINK || operation == Frame.Operation.IDENTITY || operation == Frame.Operation.VALUE || operation == Frame.Operation.SET || operation == Frame.Operation.GETVLD || operation == Frame.Operation.SETVLD) {
-			defaultSource = (ChannelId)frame.aha();
-			defaultTarget = (ChannelId)frame.ahb();
+			defaultSource = (ChannelId)frame.GetSource();
+			defaultTarget = (ChannelId)frame.GetTarget();
 		}
 		source = defaultSource;
 		target = defaultTarget;
 		// secondCount is only logged; count alone drives the loop.
-		count = headers.awg();
-		secondCount = headers.awg();
-		Logger2.aqh((((StringTable.alu(-348920604) + count.ToString()) + StringTable.alu(-348919002)) + secondCount.ToString()));
+		count = headers.GetHeadersCount();
+		secondCount = headers.GetHeadersCount();
+		Logger2.Trace((((StringTable.Get(-348920604) + count.ToString()) + StringTable.Get(-348919002)) + secondCount.ToString()));
 		pending = true;
 		switch (operation) {
 			case Frame.Operation.PING:
@@ -174,32 +175,32 @@ public static class MessageTranslator {
 					case Frame.Operation.PING: {
 						// PING and WINK differ only in the value passed to aex: 2 for PING, 1 for
 						// WINK.
-						frame.agu.aet(1);
-						frame.agu.aex(2);
-						message = new ConnectionBuilder(source, target, (ComponentId)Parameters.sv((Parameters.cd)0));
+						frame.Options.aet(1);
+						frame.Options.aex(2);
+						message = new ConnectionBuilder(source, target, (ComponentId)Parameters.GetComponent((Parameters.FixedRequest)0));
 						pending = false;
 						break;
 					}
 					case Frame.Operation.WINK: {
-						frame.agu.aet(1);
-						frame.agu.aex(1);
-						message = new ConnectionBuilder(source, target, (ComponentId)Parameters.sv((Parameters.cd)0));
+						frame.Options.aet(1);
+						frame.Options.aex(1);
+						message = new ConnectionBuilder(source, target, (ComponentId)Parameters.GetComponent((Parameters.FixedRequest)0));
 						pending = false;
 						break;
 					}
 					case Frame.Operation.RESTART: {
-						byte[] restartData = ByteConverter.axb(Parameters.su((Parameters.cd)1));
-						message = new SetRequest(source, target, (ComponentId)Parameters.sv((Parameters.cd)1), restartData);
+						byte[] restartData = ByteConverter.AsciiHexToBytes(Parameters.GetData((Parameters.FixedRequest)1));
+						message = new SetRequest(source, target, (ComponentId)Parameters.GetComponent((Parameters.FixedRequest)1), restartData);
 						pending = false;
 						break;
 					}
 					case Frame.Operation.IDENTITY: {
 						// Identities of zero or one character are skipped. Each remaining identity
 						// is added as it is built, so no single message is left to add afterwards.
-						string[] identities = Parameters.su();
+						string[] identities = Parameters.GetIdentities();
 						foreach (string identity in identities) {
 							if (identity.Length > 1) {
-								AddIdentityRequest(ref frame, ref messages, (ChannelId)frame.aha(), (ChannelId)frame.ahb(), identity);
+								AddIdentityRequest(ref frame, ref messages, (ChannelId)frame.GetSource(), (ChannelId)frame.GetTarget(), identity);
 							}
 						}
 						message = null;
@@ -208,8 +209,8 @@ public static class MessageTranslator {
 					}
 				}
 				if (message != null) {
-					if (frame.agu.bcx() != 0) {
-						message.rt = frame.agu.bcx();
+					if (frame.Options.GetTimeout() != 0) {
+						message.Timeout = frame.Options.GetTimeout();
 					}
 					messages.Add(message);
 				}
@@ -219,46 +220,46 @@ public static class MessageTranslator {
 		}
 		if (pending) {
 			for (int index = 0; index < count; index++) {
-				header = headers.pc(index);
+				header = headers.GetHeader(index);
 				// Reset for each header, so a source or target override on one header does not
 				// carry into the next.
 				source = defaultSource;
 				target = defaultTarget;
-				if (header.ob != null) {
-					source = (ChannelId)header.ob;
+				if (header.Source != null) {
+					source = (ChannelId)header.Source;
 				}
-				if (header.oc != null) {
-					target = (ChannelId)header.oc;
+				if (header.Target != null) {
+					target = (ChannelId)header.Target;
 				}
-				header.ot();
+				header.GetIndex();
 				message = NodeBuilder.CreateHeaderNode(ref frame, ref header);
 				// Only headers that CreateHeaderNode does not turn into a message go through the
 				// operation switch.
 				if (message == null) {
 					// group is cleared and then holds only the current header, which the
 					// constructors below receive by reference.
-					group.awh();
-					group.pc(header);
-					prefix = StringTable.alu(-348918948) + header.awa();
-					if (header.ot() >= 0) {
-						prefix = ((prefix + StringTable.alu(-348926513)) + header.ot().ToString()) + StringTable.alu(-348926496);
+					group.Clear();
+					group.AddKVP(header);
+					prefix = StringTable.Get(-348918948) + header.GetName();
+					if (header.GetIndex() >= 0) {
+						prefix = ((prefix + StringTable.Get(-348926513)) + header.GetIndex().ToString()) + StringTable.Get(-348926496);
 					}
 					format = string.Empty;
-					if (header.awe() != null) {
-						format = header.awe();
+					if (header.GetFormat() != null) {
+						format = header.GetFormat();
 					}
 					// The header kind, compared in lower case, can override the frame operation. A
 					// mismatch is logged but still followed.
 					Frame.Operation headerOperation = operation;
-					string kind = header.nr.nd().ToLower();
-					if (kind == StringTable.alu(-348918894)) {
+					string kind = header.Kind.GetName().ToLower();
+					if (kind == StringTable.Get(-348918894)) {
 						headerOperation = Frame.Operation.SET;
 					}
-					else if (kind == StringTable.alu(-348937409)) {
+					else if (kind == StringTable.Get(-348937409)) {
 						headerOperation = Frame.Operation.GET;
 					}
 					if (operation != headerOperation) {
-						Logger2.aqh(((((prefix + StringTable.alu(-348918884)) + ((object)operation).ToString()) + StringTable.alu(-348940228)) + ((object)headerOperation).ToString()));
+						Logger2.Trace(((((prefix + StringTable.Get(-348918884)) + ((object)operation).ToString()) + StringTable.Get(-348940228)) + ((object)headerOperation).ToString()));
 					}
 					try {
 						switch (headerOperation) {
@@ -275,41 +276,41 @@ public static class MessageTranslator {
 								break;
 							}
 							case Frame.Operation.GETVLD: {
-								Logger2.aqb(StringTable.alu(-348918871));
+								Logger2.Error(StringTable.Get(-348918871));
 								message = null;
 								break;
 							}
 							case Frame.Operation.GET: {
-								if (header.ot() < 0 && format.IndexOf(StringTable.alu(-348919280)) == 0) {
-									header.os(0);
-									header.ot(StringTable.alu(-348919268));
-									format = header.awe();
+								if (header.GetIndex() < 0 && format.IndexOf(StringTable.Get(-348919280)) == 0) {
+									header.SetIndex(0);
+									header.SetFormat(StringTable.Get(-348919268));
+									format = header.GetFormat();
 								}
 								isBlock = false;
-								if (format.IndexOf(StringTable.alu(-348919268)) >= 0 || format.IndexOf(StringTable.alu(-348919286)) >= 0 || format.IndexOf(StringTable.alu(-348919238)) >= 0 || format.IndexOf(StringTable.alu(-348919249)) >= 0) {
+								if (format.IndexOf(StringTable.Get(-348919268)) >= 0 || format.IndexOf(StringTable.Get(-348919286)) >= 0 || format.IndexOf(StringTable.Get(-348919238)) >= 0 || format.IndexOf(StringTable.Get(-348919249)) >= 0) {
 									isBlock = true;
-									header.os(0);
+									header.SetIndex(0);
 								}
-								// A block read records oo = 2 and the header's loop index in op,
+								// A block read records oo = 2 and the header's loop index in ListIndex,
 								// with value type 1 and no data.
-								if (header.ot() == 0 && isBlock) {
+								if (header.GetIndex() == 0 && isBlock) {
 									byte[] blockData = null;
-									Logger2.aqh((prefix + StringTable.alu(-348919229)));
+									Logger2.Trace((prefix + StringTable.Get(-348919229)));
 									header.oo = 2;
-									header.op = index;
-									message = new SetRequest(ref group, source, target, (ComponentId)header.awa(), (Parameters.ValueType)1, blockData);
+									header.ListIndex = index;
+									message = new SetRequest(ref group, source, target, (ComponentId)header.GetName(), (Parameters.ValueType)1, blockData);
 								}
-								else if (header.ot() == 0 && header.awe() == StringTable.alu(-348931521)) {
+								else if (header.GetIndex() == 0 && header.GetFormat() == StringTable.Get(-348931521)) {
 									byte[] listData = null;
-									Logger2.aqh((prefix + StringTable.alu(-348919168)));
-									message = new SetRequest(ref group, source, target, (ComponentId)header.awa(), (Parameters.ValueType)11, listData);
+									Logger2.Trace((prefix + StringTable.Get(-348919168)));
+									message = new SetRequest(ref group, source, target, (ComponentId)header.GetName(), (Parameters.ValueType)11, listData);
 								}
 								else {
-									Logger2.aqh((prefix + StringTable.alu(-348919126)));
+									Logger2.Trace((prefix + StringTable.Get(-348919126)));
 									// A header forced to GET under a frame of another operation
 									// produces no message.
 									if (operation == Frame.Operation.GET) {
-										message = new ConnectionBuilder(ref group, source, target, (ComponentId)header.awa());
+										message = new ConnectionBuilder(ref group, source, target, (ComponentId)header.GetName());
 									}
 									else {
 										message = null;
@@ -318,89 +319,89 @@ public static class MessageTranslator {
 								break;
 							}
 							case Frame.Operation.SETVLD: {
-								Logger2.aqb(StringTable.alu(-348919081));
+								Logger2.Error(StringTable.Get(-348919081));
 								message = null;
 								break;
 							}
 							case Frame.Operation.SET: {
 								useDefault = true;
-								if (format == StringTable.alu(-348919522)) {
+								if (format == StringTable.Get(-348919522)) {
 									useDefault = true;
 								}
 								if (useDefault) {
 									typed = true;
 									// This format adds two messages directly: a start write
 									// flagged rn, then a follow-up read built from a copied header
-									// set to os(-1). message is cleared so the end of the loop
+									// set to index -1. message is cleared so the end of the loop
 									// adds nothing more.
-									if (format.IndexOf(StringTable.alu(-348919542)) >= 0) {
+									if (format.IndexOf(StringTable.Get(-348919542)) >= 0) {
 										byte[] startData = null;
-										header.os(0);
+										header.SetIndex(0);
 										header.oo = 4;
-										header.op = index;
-										Logger2.aqh((prefix + StringTable.alu(-348919492)));
-										message = new SetRequest(ref group, source, target, (ComponentId)header.awa(), (Parameters.ValueType)6, startData);
+										header.ListIndex = index;
+										Logger2.Trace((prefix + StringTable.Get(-348919492)));
+										message = new SetRequest(ref group, source, target, (ComponentId)header.GetName(), (Parameters.ValueType)6, startData);
 										message.rn = true;
 										AddRequest(ref frame, ref header, ref message, ref messages);
-										Logger2.aqh((prefix + StringTable.alu(-348919444)));
+										Logger2.Trace((prefix + StringTable.Get(-348919444)));
 										Header followHeader = new Header(header);
-										followHeader.os(-1);
-										message = new ConnectionBuilder(ref message, source, target, (ComponentId)header.awa(), false);
+										followHeader.SetIndex(-1);
+										message = new ConnectionBuilder(ref message, source, target, (ComponentId)header.GetName(), false);
 										message.rn = false;
 										AddRequest(ref frame, ref followHeader, ref message, ref messages);
 										message = null;
 										useDefault = false;
 										typed = false;
 									}
-									else if (header.ot() == 0 && format != StringTable.alu(-348919341)) {
+									else if (header.GetIndex() == 0 && format != StringTable.Get(-348919341)) {
 										byte[] streamData = null;
 										header.oo = 4;
-										header.op = index;
-										header.os(0);
-										Logger2.aqh((prefix + StringTable.alu(-348919356)));
-										message = new SetRequest(ref group, source, target, (ComponentId)header.awa(), (Parameters.ValueType)6, streamData);
+										header.ListIndex = index;
+										header.SetIndex(0);
+										Logger2.Trace((prefix + StringTable.Get(-348919356)));
+										message = new SetRequest(ref group, source, target, (ComponentId)header.GetName(), (Parameters.ValueType)6, streamData);
 										message.rn = true;
 										AddRequest(ref frame, ref header, ref message, ref messages);
 										useDefault = false;
 									}
-									// Typed writes take ot() from 0 to 65534. The type defaults to
+									// Typed writes take an index from 0 to 65534. The type defaults to
 									// INT16. A format without the 16-bit token gets a prefix
 									// before it is logged.
-									if (typed && header.ot() >= 0 && header.ot() < 65535) {
+									if (typed && header.GetIndex() >= 0 && header.GetIndex() < 65535) {
 										Parameters.ValueType valueType = Parameters.ValueType.INT16;
-										if (format.IndexOf(StringTable.alu(-348919795)) >= 0) {
+										if (format.IndexOf(StringTable.Get(-348919795)) >= 0) {
 											valueType = Parameters.ValueType.INT16;
 										}
-										else if (format.IndexOf(StringTable.alu(-348919747)) >= 0) {
+										else if (format.IndexOf(StringTable.Get(-348919747)) >= 0) {
 											valueType = Parameters.ValueType.INT8;
 										}
 										else {
 											valueType = Parameters.ValueType.INT16;
-											if (format.IndexOf(StringTable.alu(-348919795)) < 0) {
-												format = StringTable.alu(-348919763) + format;
+											if (format.IndexOf(StringTable.Get(-348919795)) < 0) {
+												format = StringTable.Get(-348919763) + format;
 											}
 										}
-										Logger2.aqh(((((((prefix + StringTable.alu(-348919716)) + format) + StringTable.alu(-348913810)) + ((ushort)valueType).ToString()) + StringTable.alu(-348919685)) + header.ot().ToString()));
-										message = new SetRequest(ref group, source, target, (ComponentId)header.awa(), valueType, header.ns.ToArray());
+										Logger2.Trace(((((((prefix + StringTable.Get(-348919716)) + format) + StringTable.Get(-348913810)) + ((ushort)valueType).ToString()) + StringTable.Get(-348919685)) + header.GetIndex().ToString()));
+										message = new SetRequest(ref group, source, target, (ComponentId)header.GetName(), valueType, header.Value.ToArray());
 										useDefault = false;
 									}
 								}
 								// An untyped write is used only when no branch above cleared
 								// useDefault.
 								if (useDefault) {
-									Logger2.aqh((prefix + StringTable.alu(-348919703)));
-									message = new SetRequest(ref group, source, target, (ComponentId)header.awa(), header.ns.ToArray());
+									Logger2.Trace((prefix + StringTable.Get(-348919703)));
+									message = new SetRequest(ref group, source, target, (ComponentId)header.GetName(), header.Value.ToArray());
 								}
 								break;
 							}
 							// Answers the frame's own request with this header's values, wrapped
 							// in an encoder for that request's identity.
 							case Frame.Operation.VALUE: {
-								Logger2.aqh((prefix + StringTable.alu(-348919662)));
-								Request request = (Request)frame.bdz();
-								Identity identity = new Identity(request.baw().xk());
-								identity.azs();
-								ValueMessage value = new ValueMessage((ComponentId)header.awa(), header.ns.ToArray());
+								Logger2.Trace((prefix + StringTable.Get(-348919662)));
+								Request request = (Request)frame.GetAnsweredRequest();
+								Identity identity = new Identity(request.GetEncoder().GetIdentity());
+								identity.Reverse();
+								ValueMessage value = new ValueMessage((ComponentId)header.GetName(), header.Value.ToArray());
 								Encoder encoder = new Encoder(identity, value);
 								message = new ResponseMessage((RequestBase)request, encoder);
 								break;
@@ -411,14 +412,14 @@ public static class MessageTranslator {
 						}
 					}
 					catch (Exception exception) {
-						Logger2.aqb((prefix + StringTable.alu(-348919679)) + exception.Message);
+						Logger2.Error((prefix + StringTable.Get(-348919679)) + exception.Message);
 						message = new DefaultRequest();
-						header.ny = exception.Message;
-						message.so(frame);
+						header.ErrorText = exception.Message;
+						message.SetTest(frame);
 						message.sc = true;
 						message.sa = true;
-						message.sb = exception.Message;
-						message.sp(frame.bea());
+						message.ErrorText = exception.Message;
+						message.SetSequence(frame.GetSequence());
 					}
 				}
 				if (message != null) {
@@ -436,25 +437,25 @@ public static class MessageTranslator {
 	/// </summary>
 	public static RequestBase ParseQueryMessage(NameValueCollection query) {
 		RequestBase request;
-		string command = query[StringTable.alu(-348919637)].ToLower();
-		if (command == StringTable.alu(-348919589)) {
-			ushort component = (ushort)(ComponentId)query[StringTable.alu(-348917997)];
-			request = new ConnectionBuilder((ChannelId)query[StringTable.alu(-348917985)], (ChannelId)query[StringTable.alu(-348918008)], (ComponentId)component);
+		string command = query[StringTable.Get(-348919637)].ToLower();
+		if (command == StringTable.Get(-348919589)) {
+			ushort component = (ushort)(ComponentId)query[StringTable.Get(-348917997)];
+			request = new ConnectionBuilder((ChannelId)query[StringTable.Get(-348917985)], (ChannelId)query[StringTable.Get(-348918008)], (ComponentId)component);
 		}
-		else if (command == StringTable.alu(-348919610)) {
-			ushort component = (ushort)(ComponentId)query[StringTable.alu(-348917997)];
-			byte[] data = ByteConverter.axb(query[StringTable.alu(-348933037)]);
-			request = new SetRequest((ChannelId)query[StringTable.alu(-348917985)], (ChannelId)query[StringTable.alu(-348918008)], (ComponentId)component, data);
+		else if (command == StringTable.Get(-348919610)) {
+			ushort component = (ushort)(ComponentId)query[StringTable.Get(-348917997)];
+			byte[] data = ByteConverter.AsciiHexToBytes(query[StringTable.Get(-348933037)]);
+			request = new SetRequest((ChannelId)query[StringTable.Get(-348917985)], (ChannelId)query[StringTable.Get(-348918008)], (ComponentId)component, data);
 		}
-		else if (command == StringTable.alu(-348919563)) {
-			byte[] fileData = ByteConverter.axb(query[StringTable.alu(-348933037)]);
+		else if (command == StringTable.Get(-348919563)) {
+			byte[] fileData = ByteConverter.AsciiHexToBytes(query[StringTable.Get(-348933037)]);
 			request = new FileRequest(fileData);
 		}
-		else if (command == StringTable.alu(-348919580)) {
-			request = new ListRequest((ChannelId)query[StringTable.alu(-348917985)], (ChannelId)query[StringTable.alu(-348918008)]);
+		else if (command == StringTable.Get(-348919580)) {
+			request = new ListRequest((ChannelId)query[StringTable.Get(-348917985)], (ChannelId)query[StringTable.Get(-348918008)]);
 		}
 		else {
-			throw new Exception(StringTable.alu(-348917965));
+			throw new Exception(StringTable.Get(-348917965));
 		}
 		return request;
 	}

@@ -6,7 +6,7 @@ public sealed class NotificationMessage : Message2
 	/// </summary>
 	public NotificationMessage()
 	{
-		so(Message2.MessageKind.SPONTANEOUS);
+		SetKind(Message2.MessageKind.SPONTANEOUS);
 	}
 
 	public string DescribeCode(int which)

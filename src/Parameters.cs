@@ -12,7 +12,7 @@ public static class Parameters
   {
   }
 
-  public enum cd
+  public enum FixedRequest
   {
   }
 
@@ -45,7 +45,7 @@ public static class Parameters
   /// <summary>
   /// The component id of a fixed request.
   /// </summary>
-  public static ushort sv(cd which)
+  public static ushort GetComponent(FixedRequest which)
   {
     return ushort.Parse(Setting("component." + (int)which));
   }
@@ -53,7 +53,7 @@ public static class Parameters
   /// <summary>
   /// The hex data of a fixed request.
   /// </summary>
-  public static string su(cd which)
+  public static string GetData(FixedRequest which)
   {
     return Setting("data." + (int)which);
   }
@@ -61,7 +61,7 @@ public static class Parameters
   /// <summary>
   /// The identity names an IDENTITY frame asks for.
   /// </summary>
-  public static string[] su()
+  public static string[] GetIdentities()
   {
     return Setting("identities").Split(',');
   }

@@ -4,7 +4,7 @@ using System.Threading;
 
 /// <summary>
 /// Buffers bytes delivered by Pump under a mutex. Exchange ends on the request timeout or, when the
-/// header sets ol, on a quiet gap after data arrives.
+/// header sets a quiet gap, once that gap follows data after data arrives.
 /// </summary>
 public sealed class PollingTransport : Transport {
 	private int timeout;
@@ -23,11 +23,11 @@ public sealed class PollingTransport : Transport {
 		bufferLock = new Mutex();
 		lastReceived = DateTime.Now;
 		receivedBytes = new List<byte>();
-		timeout = Config.ir(settings, StringTable.alu(-348974193), 2500);
+		timeout = Config.Get(settings, StringTable.Get(-348974193), 2500);
 	}
 
 	public override string ChannelName() {
-		return StringTable.alu(-348973829);
+		return StringTable.Get(-348973829);
 	}
 
 	public int Timeout() {
@@ -45,56 +45,56 @@ public sealed class PollingTransport : Transport {
 	public override void Pump() {
 		bufferLock.WaitOne();
 		lastReceived = DateTime.Now;
-		receivedBytes.AddRange(ni);
-		ni.Clear();
-		no();
+		receivedBytes.AddRange(Input);
+		Input.Clear();
+		OnBytesReceived();
 		bufferLock.ReleaseMutex();
 	}
 
 	/// <summary>
 	/// Copies type and addressing from the message's source frame, if any. The message type then
-	/// overwrites the frame type whenever it matches a case. Without a source frame, agy becomes
+	/// overwrites the frame type whenever it matches a case. Without a source frame, the channel is
 	/// the channel name.
 	/// </summary>
 	public static Frame BuildResponseEnvelope(Message2 message) {
 		Frame frame = new Frame();
-		Frame source = message.aym();
+		Frame source = message.GetTest();
 		if (source != null) {
-			frame.agw(source.agw());
-			frame.agy(source.agy());
+			frame.SetTypeName(source.GetTypeName());
+			frame.SetChannel(source.GetChannel());
 			frame.agz(source.agz());
 		}
 		else {
-			frame.agy(StringTable.alu(-348973829));
+			frame.SetChannel(StringTable.Get(-348973829));
 		}
-		switch (message.sm) {
+		switch (message.Command) {
 			case Message2.MessageType.REQUEST: {
-				frame.agw(StringTable.alu(-348926025));
+				frame.SetTypeName(StringTable.Get(-348926025));
 				break;
 			}
 
 			case Message2.MessageType.RESPONSE: {
-				frame.agw(StringTable.alu(-348926047));
+				frame.SetTypeName(StringTable.Get(-348926047));
 				break;
 			}
 
 			case Message2.MessageType.TRANSPARENT: {
-				frame.agw(StringTable.alu(-348933170));
+				frame.SetTypeName(StringTable.Get(-348933170));
 				break;
 			}
 
 			case Message2.MessageType.FLOW: {
-				frame.agw(StringTable.alu(-348926037));
+				frame.SetTypeName(StringTable.Get(-348926037));
 				break;
 			}
 
 			case Message2.MessageType.ERROR: {
-				frame.agw(StringTable.alu(-348925996));
+				frame.SetTypeName(StringTable.Get(-348925996));
 				break;
 			}
 
 			case Message2.MessageType.EXTSYNCH: {
-				frame.agw(StringTable.alu(-348925974));
+				frame.SetTypeName(StringTable.Get(-348925974));
 				break;
 			}
 		}
@@ -105,25 +105,25 @@ public sealed class PollingTransport : Transport {
 		NodeBuilder.AttachHeader(ref header, ref message);
 		if (message != null) {
 			message.rs = header.of;
-			if (frame.agu.bcx() != 0) {
-				message.rt = frame.agu.bcx();
+			if (frame.Options.GetTimeout() != 0) {
+				message.Timeout = frame.Options.GetTimeout();
 			}
 			int valueCount = 0;
-			if (header.ns != null) {
-				valueCount = header.ns.Count;
+			if (header.Value != null) {
+				valueCount = header.Value.Count;
 			}
-			Logger2.aqh((((((((StringTable.alu(-348972079) + message.ayt().Substring(0, 3)) + StringTable.alu(-348927666)) + message.ayj()) + StringTable.alu(-348920630)) + header.awa()) + StringTable.alu(-348920583)) + valueCount.ToString()));
+			Logger2.Trace((((((((StringTable.Get(-348972079) + message.GetTypeName().Substring(0, 3)) + StringTable.Get(-348927666)) + message.GetName()) + StringTable.Get(-348920630)) + header.GetName()) + StringTable.Get(-348920583)) + valueCount.ToString()));
 			messages.Add(message);
 		}
 	}
 
 	public static List<Message2> ProcessMessages(Frame frame, ref AltSessionFlags headers, ref List<Message2> messages) {
-		Frame.Operation operation = frame.bdo();
+		Frame.Operation operation = frame.GetOperation();
 		string source = string.Empty;
 		string target = string.Empty;
 		Header header = null;
 		Message2 message = null;
-		Logger2.aqh((StringTable.alu(-348972047) + headers.awg().ToString()));
+		Logger2.Trace((StringTable.Get(-348972047) + headers.GetHeadersCount().ToString()));
 		switch (operation) {
 			case Frame.Operation.GET: 
 			case Frame.Operation.PING: 
@@ -132,18 +132,18 @@ public sealed class PollingTransport : Transport {
 			case Frame.Operation.VALUE: 
 			case Frame.Operation.TRANSP: 
 			case Frame.Operation.SET: {
-				source = frame.aha();
-				target = frame.ahb();
+				source = frame.GetSource();
+				target = frame.GetTarget();
 				break;
 			}
 		}
-		int count = headers.awg();
-		headers.awg();
+		int count = headers.GetHeadersCount();
+		headers.GetHeadersCount();
 		for (int i = 0; i < count; ++i) {
-			header = headers.pc(i);
-			bool noSource = string.IsNullOrEmpty(header.ob);
-			bool noTarget = string.IsNullOrEmpty(header.oc);
-			header.ot();
+			header = headers.GetHeader(i);
+			bool noSource = string.IsNullOrEmpty(header.Source);
+			bool noTarget = string.IsNullOrEmpty(header.Target);
+			header.GetIndex();
 			message = NodeBuilder.CreateHeaderNode(ref frame, ref header);
 			// A header that CreateHeaderNode does not handle becomes a DefaultRequest, so each
 			// header yields exactly one message. Clearing message stops it being added twice.
@@ -161,13 +161,13 @@ public sealed class PollingTransport : Transport {
 
 	public void NotifyHandler(object sender, Message2.MessageCallback callback, Header header) {
 		List<byte> data = new List<byte>();
-		data.AddRange(header.ns);
+		data.AddRange(header.Value);
 		if (callback != null) {
 			callback(sender, data);
 		}
 		else {
-			if (nn != null) {
-				nn(sender, data);
+			if (DefaultCallback != null) {
+				DefaultCallback(sender, data);
 			}
 		}
 	}
@@ -178,55 +178,55 @@ public sealed class PollingTransport : Transport {
 	/// </summary>
 	public override Message2 Exchange(int channel, Message2 message) {
 		PollResponse response = null;
-		if (message.ayp() == Message2.MessageKind.REQUEST || (int)message.ayp() == 0) {
+		if (message.GetKind() == Message2.MessageKind.REQUEST || (int)message.GetKind() == 0) {
 			bufferLock.WaitOne();
 			// Cleared first, so the reply holds only bytes received during this exchange.
 			receivedBytes.Clear();
 			bufferLock.ReleaseMutex();
 			RequestBase request = (RequestBase)message;
-			if (request.rt <= 0) {
-				request.rt = timeout;
+			if (request.Timeout <= 0) {
+				request.Timeout = timeout;
 			}
-			Logger2.aqh(((((((StringTable.alu(-348972052) + nq()) + StringTable.alu(-348972542)) + channel.ToString()) + StringTable.alu(-348972496)) + request.rt.ToString()) + StringTable.alu(-348930421)));
+			Logger2.Trace(((((((StringTable.Get(-348972052) + ChannelName()) + StringTable.Get(-348972542)) + channel.ToString()) + StringTable.Get(-348972496)) + request.Timeout.ToString()) + StringTable.Get(-348930421)));
 			Header header = null;
-			if (message.ayh().awg() == 1) {
-				header = message.ayh().pc(0);
-				header.awa();
-				if (header.ot() >= 0) {
-					header.ot();
+			if (message.GetHeaderInfo().GetHeadersCount() == 1) {
+				header = message.GetHeaderInfo().GetHeader(0);
+				header.GetName();
+				if (header.GetIndex() >= 0) {
+					header.GetIndex();
 				}
 			}
-			int savedTimeout = request.rt;
+			int savedTimeout = request.Timeout;
 			if (header != null) {
 				// A header timeout is used only between 1 and 599999 ms; the request's own value
 				// is restored after the wait.
-				if (header.ok > 0 && header.ok < 600000) {
-					request.rt = header.ok;
+				if (header.TimeoutMs > 0 && header.TimeoutMs < 600000) {
+					request.Timeout = header.TimeoutMs;
 				}
-				NotifyHandler((object)message, message.ayq(), header);
+				NotifyHandler((object)message, message.GetCallback(), header);
 			}
 			waiting = true;
 			DateTime start = DateTime.Now;
 			lastReceived = start;
 			DateTime now = start;
 			int elapsed = 0;
-			// Polls every 5 ms. For example, with rt 2500 and ol 100, if the last bytes arrive at
-			// 300 ms the loop stops at about 400 ms.
+			// Polls every 5 ms. For example, with a timeout of 2500 and a quiet gap of 100, if the
+			// last bytes arrive at 300 ms the loop stops at about 400 ms.
 			while (waiting) {
 				now = DateTime.Now;
 				TimeSpan sinceStart = now.Subtract(start);
 				elapsed = (int)sinceStart.TotalMilliseconds;
-				if (elapsed > request.rt) {
+				if (elapsed > request.Timeout) {
 					waiting = false;
 				}
-				if (header != null && header.ol > 0) {
+				if (header != null && header.QuietGapMs > 0) {
 					bufferLock.WaitOne();
 					TimeSpan receivedAfterStart = lastReceived.Subtract(start);
 					// The quiet gap counts only once data has arrived after the start. Silence
 					// before the first byte waits the full timeout.
 					if (receivedAfterStart.TotalMilliseconds >= 1.0) {
 						TimeSpan quietTime = now.Subtract(lastReceived);
-						if (quietTime.TotalMilliseconds > (double)header.ol) {
+						if (quietTime.TotalMilliseconds > (double)header.QuietGapMs) {
 							waiting = false;
 						}
 					}
@@ -238,27 +238,27 @@ public sealed class PollingTransport : Transport {
 			bufferLock.WaitOne();
 			int receivedCount = receivedBytes.Count;
 			Header responseHeader = new Header(header);
-			responseHeader.os(receivedBytes);
-			responseHeader.oi = elapsed;
+			responseHeader.SetValue(receivedBytes);
+			responseHeader.ElapsedMs = elapsed;
 			if (header != null) {
-				header.oi = elapsed;
+				header.ElapsedMs = elapsed;
 			}
 			bufferLock.ReleaseMutex();
-			Logger2.aqh(((((((StringTable.alu(-348972505) + nq()) + StringTable.alu(-348972542)) + channel.ToString()) + StringTable.alu(-348972451)) + receivedCount.ToString()) + StringTable.alu(-348972427)));
-			request.rt = savedTimeout;
+			Logger2.Trace(((((((StringTable.Get(-348972505) + ChannelName()) + StringTable.Get(-348972542)) + channel.ToString()) + StringTable.Get(-348972451)) + receivedCount.ToString()) + StringTable.Get(-348972427)));
+			request.Timeout = savedTimeout;
 			response = new PollResponse(request);
-			response.ayh().pc(responseHeader);
-			request.rz = true;
-			response.rz = true;
-			response.so(message.aym());
-			response.sp(request.sq());
-			response.so(responseHeader.ns);
-			no((Transport.au)0, response);
+			response.GetHeaderInfo().AddKVP(responseHeader);
+			request.Handled = true;
+			response.Handled = true;
+			response.SetTest(message.GetTest());
+			response.SetSequence(request.GetSequence());
+			response.SetData(responseHeader.Value);
+			OnMessageReceived((Transport.Reason)0, response);
 		}
 		else {
-			Logger2.aqh((StringTable.alu(-348972052) + nq()) + StringTable.alu(-348972439) + channel.ToString());
-			message.so(message.ayo(), message.ayn());
-			message.rz = true;
+			Logger2.Trace((StringTable.Get(-348972052) + ChannelName()) + StringTable.Get(-348972439) + channel.ToString());
+			message.SetResult(message.GetResultCode(), message.GetResultText());
+			message.Handled = true;
 			response = null;
 		}
 		return response;

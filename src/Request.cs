@@ -44,7 +44,7 @@ public abstract class Request : RequestBase
     AltSessionFlags headers = message.GetHeaderInfo();
     for (int i = 0; i < headers.GetHeadersCount(); i++)
     {
-      GetHeaderInfo().AddKVP(new Header(headers.pc(i)));
+      GetHeaderInfo().AddKVP(new Header(headers.GetHeader(i)));
     }
   }
 
@@ -53,30 +53,30 @@ public abstract class Request : RequestBase
     AltSessionFlags own = new AltSessionFlags();
     for (int i = 0; i < headers.GetHeadersCount(); i++)
     {
-      own.AddKVP(new Header(headers.pc(i)));
+      own.AddKVP(new Header(headers.GetHeader(i)));
     }
     for (int i = 0; i < GetHeaderInfo().GetHeadersCount(); i++)
     {
-      own.AddKVP(GetHeaderInfo().pc(i));
+      own.AddKVP(GetHeaderInfo().GetHeader(i));
     }
-    GetHeaderInfo().awh();
+    GetHeaderInfo().Clear();
     for (int i = 0; i < own.GetHeadersCount(); i++)
     {
-      GetHeaderInfo().AddKVP(own.pc(i));
+      GetHeaderInfo().AddKVP(own.GetHeader(i));
     }
   }
 
-  public ChannelId baz()
+  public ChannelId GetSource()
   {
     return source;
   }
 
-  public ChannelId xt()
+  public ChannelId GetTarget()
   {
     return target;
   }
 
-  public Encoder baw()
+  public Encoder GetEncoder()
   {
     return encoder;
   }

@@ -7,6 +7,6 @@ public abstract class RequestBase : Message2
 	/// </summary>
 	public RequestBase()
 	{
-		so(Message2.MessageKind.REQUEST);
+		SetKind(Message2.MessageKind.REQUEST);
 	}
 }

@@ -1,5 +1,5 @@
 /// <summary>
-/// The answer to a request, sent as its encoder; bbo and bbr are the encoder's source and target.
+/// The answer to a request, sent as its encoder; its source and target are the encoder's source and target.
 /// </summary>
 public class ResponseMessage : Message2
 {
@@ -10,17 +10,17 @@ public class ResponseMessage : Message2
   {
     this.request = request;
     this.encoder = encoder;
-    this.messageType = Message2.MessageType.RESPONSE;
-    so(Message2.MessageKind.RESPONSE);
+    this.Command = Message2.MessageType.RESPONSE;
+    SetKind(Message2.MessageKind.RESPONSE);
   }
 
-  public ChannelId bbo()
+  public ChannelId GetSource()
   {
-    return encoder.xk().GetSource();
+    return encoder.GetIdentity().GetSource();
   }
 
-  public ChannelId bbr()
+  public ChannelId GetTarget()
   {
-    return encoder.xk().GetTarget();
+    return encoder.GetIdentity().GetTarget();
   }
 }

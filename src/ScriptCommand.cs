@@ -1,8 +1,8 @@
 /// <summary>
-/// The server of a script entry (ajs, "FlashServer") and the command sent to check it (ajt).
+/// The server of a script entry ("FlashServer") and the command sent to check it.
 /// </summary>
 public sealed class ScriptCommand
 {
-  public string ajs;
-  public string ajt;
+  public string Name;
+  public string Command;
 }

@@ -51,7 +51,7 @@ public sealed class SerialLink : ConnectionBase
   protected override void Open()
   {
     port.Open();
-    art(ConnectionEvent.CONNECTED);
+    OnConnectionChanged(ConnectionEvent.CONNECTED);
   }
 
   protected override void SetTimeout(int timeoutMs)
@@ -85,7 +85,7 @@ public sealed class SerialLink : ConnectionBase
     if (port.IsOpen)
     {
       port.Close();
-      art(ConnectionEvent.DISCONNECTED);
+      OnConnectionChanged(ConnectionEvent.DISCONNECTED);
     }
   }
 

@@ -5,7 +5,7 @@ public sealed class SetRequest : Request
 {
   public SetRequest(ChannelId source, ChannelId target, ComponentId component, byte[] data)
   {
-    this.messageType = Message2.MessageType.REQUEST;
+    this.Command = Message2.MessageType.REQUEST;
     this.Add(source, target);
     this.Add(component);
     this.data = data ?? new byte[0];
@@ -21,7 +21,7 @@ public sealed class SetRequest : Request
   public SetRequest(ref AltSessionFlags headers, ChannelId source, ChannelId target, ComponentId component, Parameters.ValueType valueType, byte[] data)
   {
     this.Prepend(ref headers);
-    this.messageType = Message2.MessageType.REQUEST;
+    this.Command = Message2.MessageType.REQUEST;
     this.Add(source, target);
     this.Add(component);
     this.data = new byte[1 + (data == null ? 0 : data.Length)];

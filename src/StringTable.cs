@@ -11,7 +11,7 @@ public static class StringTable
   public const string Int261427 = "261427";
   public const string LabelStart = "labelstart";
 
-  public static string alu(int id)
+  public static string Get(int id)
   {
     char[] text = id.ToString().ToCharArray();
     for (int i = 0; i < text.Length; i++)
@@ -19,10 +19,5 @@ public static class StringTable
       text[i] = text[i] == '-' ? 'q' : (char)('g' + (text[i] - '0'));
     }
     return "#" + new string(text) + "#";
-  }
-
-  public static string Get(int id)
-  {
-    return alu(id);
   }
 }

@@ -2,24 +2,24 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// A channel that exchanges messages. Bytes that arrive are put in ni and moved by Pump; no() tells
-/// listeners that bytes came, no(au, message) hands them a message. nq() is ChannelName().
+/// A channel that exchanges messages. Bytes that arrive are put in Input and moved by Pump;
+/// OnBytesReceived tells listeners that bytes came, OnMessageReceived hands them a message.
 /// </summary>
 public abstract class Transport
 {
-  public enum au
+  public enum Reason
   {
   }
 
-  public List<byte> ni = new List<byte>();
+  public List<byte> Input = new List<byte>();
 
-  public Message2.MessageCallback nn;
+  public Message2.MessageCallback DefaultCallback;
 
   public event Action BytesReceived;
 
-  public event Action<au, Message2> MessageReceived;
+  public event Action<Reason, Message2> MessageReceived;
 
-  protected void no()
+  protected void OnBytesReceived()
   {
     Action listeners = BytesReceived;
     if (listeners != null)
@@ -28,18 +28,13 @@ public abstract class Transport
     }
   }
 
-  protected void no(au reason, Message2 message)
+  protected void OnMessageReceived(Reason reason, Message2 message)
   {
-    Action<au, Message2> listeners = MessageReceived;
+    Action<Reason, Message2> listeners = MessageReceived;
     if (listeners != null)
     {
       listeners(reason, message);
     }
-  }
-
-  public string nq()
-  {
-    return ChannelName();
   }
 
   public abstract string ChannelName();

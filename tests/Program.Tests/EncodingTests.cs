@@ -107,7 +107,7 @@ public class EncodingTests
     Assert.Equal(0x1234, buffer.GetHeader());
     Assert.Equal(new byte[] { 1, 2, 3 }, buffer.GetBytes());
     Assert.Equal(new byte[] { 7, 1, 2, 3 }, new PrefixedPacket(7, buffer).EncodeValue());
-    Assert.Equal(StringTable.alu(-348921179), new ConnectPacket().ToString());
+    Assert.Equal(StringTable.Get(-348921179), new ConnectPacket().ToString());
   }
 
   // Load takes the scrambled form: values from the end XOR 0x65 in even slots, from the start XOR 0x36 in odd ones.
@@ -161,7 +161,7 @@ public class EncodingTests
     Assert.Equal((Parameters.Listener)0x0102, parsed.GetTarget());
     string text = parsed.ToString();
     foreach (int id in new[] { -348921130, -348921215, -348921201 })
-      Assert.Contains(StringTable.alu(id), text);
+      Assert.Contains(StringTable.Get(id), text);
   }
 
   // 253 payload bytes give 261 encoder bytes, so both length bytes and both checksum bytes are non-zero.

@@ -79,9 +79,9 @@ public class FlasherTests : IClassFixture<FlashDevices>
 
   private static ScriptEntry Entry(string kind, string command, string reply = "OK", string server = "FlashServer")
   {
-    ScriptEntry entry = new ScriptEntry { ajv = kind, ajx = reply, ajy = "" };
-    entry.ajw.ajs = server;
-    entry.ajw.ajt = command;
+    ScriptEntry entry = new ScriptEntry { Kind = kind, ExpectedReply = reply, NameSuffix = "" };
+    entry.Server.Name = server;
+    entry.Server.Command = command;
     return entry;
   }
 

@@ -64,7 +64,7 @@ public class StorageTests
     Assert.Equal("upper", s.FindKey("ABC"));
     Assert.Equal("mixed", s.FindKey("xY"));
     var e = Assert.Throws<IndexOutOfRangeException>(() => s.FindKey("none"));
-    Assert.Equal(StringTable.alu(-348944011), e.Message);
+    Assert.Equal(StringTable.Get(-348944011), e.Message);
     Assert.Throws<ArgumentException>(() => s.Add(new Key("upper"), "other"));
   }
 

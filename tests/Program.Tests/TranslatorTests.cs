@@ -6,14 +6,14 @@ using Xunit;
 
 public class TranslatorTests
 {
-  static string S(int id) => StringTable.alu(id);
+  static string S(int id) => StringTable.Get(id);
 
   static Frame F(Frame.Operation op, params Attribute2[] labels)
   {
     var f = new Frame();
-    f.bdo(op);
-    f.aha("1");
-    f.ahb("2");
+    f.SetOperation(op);
+    f.SetSource("1");
+    f.SetTarget("2");
     f.SetTestName("t1");
     f.GetLabels().AddRange(labels);
     return f;
@@ -24,7 +24,7 @@ public class TranslatorTests
   static string X(Message2 m)
   {
     var b = new List<byte>();
-    ((Request)m).baw().ToByteArray(b);
+    ((Request)m).GetEncoder().ToByteArray(b);
     return Convert.ToHexString(b.ToArray());
   }
 
@@ -35,8 +35,8 @@ public class TranslatorTests
   {
     var h = new Header(bank, new List<byte> { 10, 11 });
     new Attribute2 { Headers = "0A0B" }.BuildSTFLFileHeader(ref h);
-    if (fmt != 0) h.ot(S(fmt));
-    h.os(index);
+    if (fmt != 0) h.SetFormat(S(fmt));
+    h.SetIndex(index);
     return h;
   }
 
@@ -63,7 +63,7 @@ public class TranslatorTests
     {
       bool own = s.Command >= Message2.MessageType.InitTest;
       Assert.Equal(own, s.DisableHeaders);
-      Assert.Equal(own ? "t1" : null, s.ayj());
+      Assert.Equal(own ? "t1" : null, s.GetName());
     }
   }
 
@@ -82,11 +82,11 @@ public class TranslatorTests
   {
     var req = new SetRequest((ChannelId)"3", (ChannelId)"4", new ComponentId(5), null);
     var d = NodeBuilder.SelectTag(StringTable.Int261287, req);
-    Assert.Equal(new[] { S(-348926025), "3", "4", null }, new[] { d.agw(), d.aha(), d.ahb(), d.agy() });
+    Assert.Equal(new[] { S(-348926025), "3", "4", null }, new[] { d.GetTypeName(), d.GetSource(), d.GetTarget(), d.GetChannel() });
     var resp = new ResponseMessage(req, new Encoder(new Identity((ChannelId)"7", (ChannelId)"8"), new ValueMessage(new ComponentId(1), new byte[0])));
     var r = MessageTranslator.DescribeMessage(resp);
-    Assert.Equal(new[] { S(-348926047), "7", "8" }, new[] { r.agw(), r.aha(), r.ahb() });
-    Assert.Equal(S(-348973829), NodeBuilder.SelectTag(StringTable.Int261288, req).agy());
+    Assert.Equal(new[] { S(-348926047), "7", "8" }, new[] { r.GetTypeName(), r.GetSource(), r.GetTarget() });
+    Assert.Equal(S(-348973829), NodeBuilder.SelectTag(StringTable.Int261288, req).GetChannel());
     Assert.Null(NodeBuilder.SelectTag("0", req));
   }
 
@@ -104,7 +104,7 @@ public class TranslatorTests
     var n = Assert.IsType<DefaultRequest>(Node(f, " " + StringTable.LabelStart.ToUpper() + " ", "0A0B", out var h));
     Assert.Equal(h.Value, n.Data);
     Assert.True(n.DisableHeaders);
-    Assert.Same(f, n.aym());
+    Assert.Same(f, n.GetTest());
     Assert.NotNull(Node(f, " ", null, out h));
     Assert.Null(Node(f, null, "0A0B", out h));
     Assert.Null(Node(f, "other", null, out h));
@@ -118,7 +118,7 @@ public class TranslatorTests
     NodeBuilder.AttachHeader(ref a, ref m);
     NodeBuilder.AttachHeader(ref b, ref m);
     Assert.Equal(1, m.GetHeaderInfo().GetHeadersCount());
-    Assert.Same(a, m.GetHeaderInfo().pc(0));
+    Assert.Same(a, m.GetHeaderInfo().GetHeader(0));
     Assert.Same(b, m.Headers);
   }
 
@@ -128,10 +128,10 @@ public class TranslatorTests
   public void PingAndWinkAskFixedComponentOnce(Frame.Operation op)
   {
     var f = F(op);
-    f.agu.bcx(300);
+    f.Options.SetTimeout(300);
     var m = Assert.Single(Run(f, H("258")));
     Assert.Equal("0001000201020001", X(m));
-    Assert.Equal(300, m.rt);
+    Assert.Equal(300, m.Timeout);
   }
 
   [Fact]
@@ -164,7 +164,7 @@ public class TranslatorTests
   public void HeaderFormatAndKindChooseTheRequest(Frame.Operation op, int kind, int fmt, int index, string expected)
   {
     var h = H("258", fmt, index);
-    if (kind != 0) h.nr = new HeaderKind(S(kind).ToUpper());
+    if (kind != 0) h.Kind = new HeaderKind(S(kind).ToUpper());
     Assert.Equal(expected, string.Join(",", Run(F(op), h).Select(Tag)));
   }
 
@@ -172,38 +172,38 @@ public class TranslatorTests
   public void EachHeaderKeepsItsOwnCopyAndOverrides()
   {
     var f = F(Frame.Operation.GET);
-    f.agu.bcx(500);
+    f.Options.SetTimeout(500);
     var a = H("258", -348919280);
-    a.ob = "5";
-    a.oc = "6";
+    a.Source = "5";
+    a.Target = "6";
     a.of = 7;
     var m = Run(f, a, H("259", -348919286));
     Assert.Equal(new[] { "000500060103010201", "000100020103010301" }, m.Select(X));
-    Assert.Equal(new[] { (7, 500), (0, 500) }, m.Select(x => (x.rs, x.rt)));
-    Header c0 = m[0].ayh().pc(0), c1 = m[1].ayh().pc(0);
+    Assert.Equal(new[] { (7, 500), (0, 500) }, m.Select(x => (x.rs, x.Timeout)));
+    Header c0 = m[0].GetHeaderInfo().GetHeader(0), c1 = m[1].GetHeaderInfo().GetHeader(0);
     Assert.NotSame(a, c0);
-    Assert.Equal(("258", "259"), (c0.awa(), c1.awa()));
+    Assert.Equal(("258", "259"), (c0.GetName(), c1.GetName()));
     // the block prefix turns the header into a block read of index 0
-    Assert.Equal((S(-348919268), 0), (c0.awe(), c0.ot()));
-    Assert.Equal((2, 0, 2, 1), (c0.oo, c0.op, c1.oo, c1.op));
+    Assert.Equal((S(-348919268), 0), (c0.GetFormat(), c0.GetIndex()));
+    Assert.Equal((2, 0, 2, 1), (c0.oo, c0.ListIndex, c1.oo, c1.ListIndex));
   }
 
   [Fact]
   public void ValueAnswersFrameRequestOrRecordsTheFailure()
   {
     var f = F(Frame.Operation.VALUE);
-    f.bdz(new ConnectionBuilder((ChannelId)"3", (ChannelId)"4", new ComponentId(9)));
+    f.SetAnsweredRequest(new ConnectionBuilder((ChannelId)"3", (ChannelId)"4", new ComponentId(9)));
     var r = Assert.IsType<ResponseMessage>(Assert.Single(Run(f, H("258"))));
-    Assert.Equal(("4", "3"), (r.bbo().ToString(), r.bbr().ToString()));
-    f.bdz(null);
-    f.bea(9);
+    Assert.Equal(("4", "3"), (r.GetSource().ToString(), r.GetTarget().ToString()));
+    f.SetAnsweredRequest(null);
+    f.SetSequence(9);
     var h = H("258");
     var d = Assert.IsType<DefaultRequest>(Assert.Single(Run(f, h)));
     Assert.True(d.sa && d.sc);
-    Assert.NotNull(d.sb);
-    Assert.Equal(d.sb, h.ny);
-    Assert.Same(f, d.aym());
-    Assert.Equal(9, d.sq());
+    Assert.NotNull(d.ErrorText);
+    Assert.Equal(d.ErrorText, h.ErrorText);
+    Assert.Same(f, d.GetTest());
+    Assert.Equal(9, d.GetSequence());
   }
 
   [Theory]
@@ -213,10 +213,10 @@ public class TranslatorTests
   public void ParseMessageReadsTheFirstLabel(Frame.Operation op, string expected)
   {
     var f = F(op, L(), new Attribute2 { Bank = "9" });
-    f.agu.bcx(300);
+    f.Options.SetTimeout(300);
     var m = MessageTranslator.ParseMessage(f);
     Assert.Equal(expected, m == null ? null : X(m));
-    if (m != null) Assert.Equal((7, 300), (m.rs, m.rt));
+    if (m != null) Assert.Equal((7, 300), (m.rs, m.Timeout));
   }
 
   static NameValueCollection Query() => new NameValueCollection

@@ -8,7 +8,7 @@ using Xunit;
 
 public class TransportTests
 {
-  static readonly string Key = StringTable.alu(-348974193);
+  static readonly string Key = StringTable.Get(-348974193);
 
   static void Until(Func<bool> done)
   {
@@ -16,10 +16,10 @@ public class TransportTests
     while (!done() && sw.ElapsedMilliseconds < 2000) Thread.Sleep(5);
   }
 
-  static DefaultRequest Request(int rt, params Header[] headers)
+  static DefaultRequest Request(int timeout, params Header[] headers)
   {
-    var r = new DefaultRequest { rt = rt };
-    foreach (var h in headers) r.ayh().pc(h);
+    var r = new DefaultRequest { Timeout = timeout };
+    foreach (var h in headers) r.GetHeaderInfo().AddKVP(h);
     return r;
   }
 
@@ -34,39 +34,39 @@ public class TransportTests
     List<byte> seen = null;
     t.BytesReceived += () => Interlocked.Increment(ref pumps);
     t.MessageReceived += (r, m) => got = m;
-    t.ni.Add(9);
+    t.Input.Add(9);
     t.Pump();
-    var req = Request(1500, new Header("5", new List<byte> { 1, 2 }) { ol = 60 });
+    var req = Request(1500, new Header("5", new List<byte> { 1, 2 }) { QuietGapMs = 60 });
     req.SetCallback((s, d) =>
     {
       seen = d;
-      Task.Run(() => { Thread.Sleep(30); t.ni.Add(5); t.Pump(); });
+      Task.Run(() => { Thread.Sleep(30); t.Input.Add(5); t.Pump(); });
     });
     var res = (PollResponse)t.Exchange(3, req);
     Assert.Equal(new byte[] { 1, 2 }, seen);
     Assert.Equal(new byte[] { 5 }, res.Data);
-    // ended by the 60 ms quiet gap after the last byte, not by rt
-    Assert.InRange(res.ayh().pc(0).oi, 80, 1000);
-    Assert.Equal(1500, req.rt);
-    Assert.True(req.rz && res.rz);
+    // ended by the 60 ms quiet gap after the last byte, not by the timeout
+    Assert.InRange(res.GetHeaderInfo().GetHeader(0).ElapsedMs, 80, 1000);
+    Assert.Equal(1500, req.Timeout);
+    Assert.True(req.Handled && res.Handled);
     Assert.Same(res, got);
     Assert.Equal(2, pumps);
   }
 
   [Theory]
-  [InlineData(2000, 100, 0, 100)]   // header ok replaces rt
-  [InlineData(100, 600000, 0, 100)] // ok of 600000 or more is ignored
+  [InlineData(2000, 100, 0, 100)]   // header timeout replaces the request's
+  [InlineData(100, 600000, 0, 100)] // a header timeout of 600000 or more is ignored
   [InlineData(150, 0, 10, 150)]     // quiet gap counts only once data arrived
-  [InlineData(0, 0, 0, 120)]        // rt 0 takes the transport's timeout
-  public void ExchangeWaitsForTheRightTimeout(int rt, int ok, int ol, int min)
+  [InlineData(0, 0, 0, 120)]        // timeout 0 takes the transport's timeout
+  public void ExchangeWaitsForTheRightTimeout(int timeout, int headerTimeout, int quietGap, int min)
   {
     var t = new PollingTransport(new Dictionary<string, string> { { Key, "120" } });
     List<byte> seen = null;
-    t.nn = (s, d) => seen = d;
-    var req = Request(rt, new Header("5", new List<byte> { 7 }) { ok = ok, ol = ol });
+    t.DefaultCallback = (s, d) => seen = d;
+    var req = Request(timeout, new Header("5", new List<byte> { 7 }) { TimeoutMs = headerTimeout, QuietGapMs = quietGap });
     var res = t.Exchange(0, req);
-    Assert.InRange(res.ayh().pc(0).oi, min, 1000);
-    Assert.Equal(rt > 0 ? rt : 120, req.rt);
+    Assert.InRange(res.GetHeaderInfo().GetHeader(0).ElapsedMs, min, 1000);
+    Assert.Equal(timeout > 0 ? timeout : 120, req.Timeout);
     Assert.Equal(new byte[] { 7 }, seen);
   }
 
@@ -75,11 +75,11 @@ public class TransportTests
   {
     var t = new PollingTransport(null);
     int calls = 0;
-    t.nn = (s, d) => calls++;
+    t.DefaultCallback = (s, d) => calls++;
     t.MessageReceived += (r, m) => calls += 10;
     var note = new NotificationMessage();
     Assert.Null(t.Exchange(0, note));
-    Assert.True(note.rz);
+    Assert.True(note.Handled);
     Assert.Equal(0, calls);
     var res = t.Exchange(0, Request(30, new Header("5", new List<byte> { 1 }), new Header("6", new List<byte> { 2 })));
     Assert.Empty(res.Data);
@@ -92,16 +92,16 @@ public class TransportTests
   [InlineData(true, Message2.MessageType.InitTest, 0)]
   public void EnvelopeCopiesTheFrameAndSetsTheType(bool withFrame, Message2.MessageType type, int id)
   {
-    var m = new DefaultRequest { sm = type };
+    var m = new DefaultRequest { Command = type };
     if (withFrame)
     {
       var f = new Frame();
-      f.agw("w"); f.agy("y"); f.agz("z");
-      m.so(f);
+      f.SetTypeName("w"); f.SetChannel("y"); f.agz("z");
+      m.SetTest(f);
     }
     var e = PollingTransport.BuildResponseEnvelope(m);
-    Assert.Equal(id != 0 ? StringTable.alu(id) : "w", e.agw());
-    Assert.Equal(withFrame ? "y" : StringTable.alu(-348973829), e.agy());
+    Assert.Equal(id != 0 ? StringTable.Get(id) : "w", e.GetTypeName());
+    Assert.Equal(withFrame ? "y" : StringTable.Get(-348973829), e.GetChannel());
     Assert.Equal(withFrame ? "z" : null, e.agz());
   }
 
@@ -109,7 +109,7 @@ public class TransportTests
   public void ProcessMessagesMakesOneMessagePerHeader()
   {
     var f = new Frame();
-    f.bdo(Frame.Operation.GET); f.aha("1"); f.ahb("2"); f.agu.bcx(700);
+    f.SetOperation(Frame.Operation.GET); f.SetSource("1"); f.SetTarget("2"); f.Options.SetTimeout(700);
     var hs = new AltSessionFlags();
     foreach (var a in new[] {
       new Attribute2 { Bank = "5", Headers = "0A", adf = 4 },
@@ -118,7 +118,7 @@ public class TransportTests
     {
       var h = new Header(a.Bank, new List<byte> { 10 });
       a.BuildSTFLFileHeader(ref h);
-      hs.pc(h);
+      hs.AddKVP(h);
     }
     var list = new List<Message2> { new DefaultRequest() };
     var got = PollingTransport.ProcessMessages(f, ref hs, ref list);
@@ -126,9 +126,9 @@ public class TransportTests
     Assert.Equal(4, got.Count);
     for (int i = 1; i < 4; i++)
     {
-      Assert.Same(hs.pc(i - 1), got[i].Headers);
-      Assert.Equal(1, got[i].ayh().awg());
-      Assert.Equal(700, got[i].rt);
+      Assert.Same(hs.GetHeader(i - 1), got[i].Headers);
+      Assert.Equal(1, got[i].GetHeaderInfo().GetHeadersCount());
+      Assert.Equal(700, got[i].Timeout);
       Assert.Equal(i > 1, got[i].DisableHeaders);
     }
     Assert.Equal(4, got[1].rs);
@@ -144,22 +144,22 @@ public class TransportTests
     Func<ConnectionEvent, bool> has = e => { lock (ev) return ev.Contains(e); };
     // RX_BYTES repeats on every pass while bytes wait: keep one of each run
     t.ConnectionChanged += (c, e) => { lock (ev) if (ev.Count == 0 || ev[^1] != e) ev.Add(e); };
-    t.bgt();
+    t.Connect();
     Until(() => has(ConnectionEvent.CONNECTED));
-    t.art(new byte[2], 0, 2);
-    t.art(new byte[2], 0, 2);
+    t.Send(new byte[2], 0, 2);
+    t.Send(new byte[2], 0, 2);
     File.WriteAllText(path, "0B");
-    t.art(new byte[2], 0, 2);
+    t.Send(new byte[2], 0, 2);
     Until(() => has(ConnectionEvent.RX_BYTES));
     var buf = new byte[3];
-    Assert.Equal(2, t.bgu(buf, 1, 2));
+    Assert.Equal(2, t.Receive(buf, 1, 2));
     Assert.Equal(new byte[] { 0, 1, 2 }, buf);
-    Assert.True(t.__nf1dcf8fdea93f6252ef4b7e4());
+    Assert.True(t.HasBytesWaiting());
     var rest = new List<byte>();
-    t.ars(rest);
+    t.Receive(rest);
     Assert.Equal(new byte[] { 10, 1, 2, 10, 11 }, rest);
-    Assert.False(t.__nf1dcf8fdea93f6252ef4b7e4());
-    var closing = Task.Run(t.bgr);
+    Assert.False(t.HasBytesWaiting());
+    var closing = Task.Run(t.Disconnect);
     Assert.Same(closing, await Task.WhenAny(closing, Task.Delay(2000)));
     Assert.False(t.IsActive());
     lock (ev)
@@ -176,14 +176,14 @@ public class TransportTests
     File.WriteAllText(path, "01");
     var noFile = new BufferedTransport(new Dictionary<string, string> { { "port", "7" } });
     var closed = new BufferedTransport(new Dictionary<string, string> { { "output_file", path } });
-    closed.art(new byte[1], 0, 1);
-    noFile.bgt();
-    closed.bgt();
-    noFile.art(new byte[1], 0, 1);
-    Assert.False(noFile.__nf1dcf8fdea93f6252ef4b7e4());
-    Assert.False(closed.__nf1dcf8fdea93f6252ef4b7e4());
-    noFile.bgr();
-    closed.bgr();
+    closed.Send(new byte[1], 0, 1);
+    noFile.Connect();
+    closed.Connect();
+    noFile.Send(new byte[1], 0, 1);
+    Assert.False(noFile.HasBytesWaiting());
+    Assert.False(closed.HasBytesWaiting());
+    noFile.Disconnect();
+    closed.Disconnect();
     File.Delete(path);
   }
 }
