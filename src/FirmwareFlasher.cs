@@ -29,7 +29,6 @@ public sealed class FirmwareFlasher
         args = string.Empty;
         List<byte> bytesReceived = null;
         string sReceived = null;
-        bool result;
         try
         {
             bytesReceived = this.pCommPort.SendCommand(sToSend, false, false, out args);
@@ -37,19 +36,16 @@ public sealed class FirmwareFlasher
             Logger2.Write(Logger2.LogLevel.Debug, "RECEIVED: [" + sReceived + "] Expected: [" + sResponse + "]");
             if (HashComparer.Matches(sReceived, sResponse))
             {
-                result = true;
-                return result;
+                return true;
             }
             args = "Unexpected Result: [" + sReceived + "] Expected: [" + sResponse;
-            result = false;
-            return result;
+            return false;
         }
         catch (Exception ex)
         {
             Logger2.Write(Logger2.LogLevel.Error, ex.Message);
         }
-        result = false;
-        return result;
+        return false;
     }
 
     public FlashResult VerifyEntries(List<ScriptEntry> fwFile, out string error)
@@ -78,19 +74,17 @@ public sealed class FirmwareFlasher
         // Check each entry against the device.
         try
         {
-            foreach (ScriptEntry fwFragment in fwFile)
+            foreach (ScriptEntry entry in fwFile)
             {
-                ScriptEntry fwFile2 = fwFragment;
                 // Only "Full" entries are checked, and all others are skipped.
-                if (fwFile2.Kind == "Full")
+                if (entry.Kind == "Full")
                 {
-                    if (fwFile2.Server.Name != "FlashServer")
+                    if (entry.Server.Name != "FlashServer")
                     {
                         error = "This file does not appear to be a Flash Server file";
-                        FlashResult result = FlashResult.ErrorWrongFileType;
-                        return result;
+                        return FlashResult.ErrorWrongFileType;
                     }
-                    bool bReturn = this.SendCommand(fwFile2.Server.Command, fwFile2.ExpectedReply, out error);
+                    bool bReturn = this.SendCommand(entry.Server.Command, entry.ExpectedReply, out error);
                     if (!bReturn)
                     {
                         Console.WriteLine(error);
@@ -98,8 +92,7 @@ public sealed class FirmwareFlasher
                         // the first failure ends the check.
                         if (!this.pQuietMode)
                         {
-                            FlashResult result = FlashResult.ErrorCannotTransferFile;
-                            return result;
+                            return FlashResult.ErrorCannotTransferFile;
                         }
                     }
                 }
@@ -112,8 +105,7 @@ public sealed class FirmwareFlasher
             if (!this.pQuietMode)
             {
                 Console.WriteLine(ex2.Message);
-                FlashResult result = FlashResult.ErrorCannotTransferFile;
-                return result;
+                return FlashResult.ErrorCannotTransferFile;
             }
         }
         finally
@@ -282,25 +274,24 @@ public sealed class FirmwareFlasher
         bool bReturnStatus;
         foreach (ScriptEntry entry in fileList)
         {
-            ScriptEntry fwfile = entry;
             // Every entry must be a Full FlashServer entry. The first entry that isn't one ends
             // the upload with ErrorWrongFileType, and nothing is sent for it.
-            if (fwfile.Kind == "Full" && fwfile.Server.Name == "FlashServer")
+            if (entry.Kind == "Full" && entry.Server.Name == "FlashServer")
             {
-                string fileName = fwfile.Server.Name;
-                if (!string.IsNullOrEmpty(fwfile.NameSuffix))
+                string fileName = entry.Server.Name;
+                if (!string.IsNullOrEmpty(entry.NameSuffix))
                 {
-                    // The name sent is "FlashServer", or "FlashServer-" followed by NameSuffix when NameSuffix
-                    // is not empty.
-                    fileName = fileName + "-" + fwfile.NameSuffix;
+                    // The name sent is "FlashServer", or "FlashServer-" followed by the suffix when
+                    // the suffix is not empty.
+                    fileName = fileName + "-" + entry.NameSuffix;
                 }
                 Logger2.Write(Logger2.LogLevel.Debug, "Uploading " + fileName);
                 this.UploadString(fileName);
             }
             else
             {
-                Logger2.Write(Logger2.LogLevel.Error, StringTable.Get(-348977833) + fwfile.Kind + StringTable.Get(-348977799) + fwfile.Server.Name);
-                errorMessage = StringTable.Get(-348977817) + fwfile.Kind + StringTable.Get(-348977799) + fwfile.Server.Name;
+                Logger2.Write(Logger2.LogLevel.Error, StringTable.Get(-348977833) + entry.Kind + StringTable.Get(-348977799) + entry.Server.Name);
+                errorMessage = StringTable.Get(-348977817) + entry.Kind + StringTable.Get(-348977799) + entry.Server.Name;
                 return FlashResult.ErrorWrongFileType;
             }
             Logger2.Write(Logger2.LogLevel.Debug, StringTable.Get(-348977759));
@@ -314,11 +305,11 @@ public sealed class FirmwareFlasher
                 this.pSerialPort.Receive(bytesReturned);
                 response += ByteConverter.BytesToAscii(bytesReturned.ToArray());
             }
-            Logger2.Write(Logger2.LogLevel.Debug, StringTable.Get(-348977697) + response + "] Expected: [" + fwfile.ExpectedReply);
-            if (!HashComparer.Matches(response, fwfile.ExpectedReply))
+            Logger2.Write(Logger2.LogLevel.Debug, StringTable.Get(-348977697) + response + "] Expected: [" + entry.ExpectedReply);
+            if (!HashComparer.Matches(response, entry.ExpectedReply))
             {
-                Logger2.Write(Logger2.LogLevel.Error, "Unexpected Result: [" + response + "] Expected: [" + fwfile.ExpectedReply);
-                errorMessage = "Unexpected Result: [" + response + "] Expected: [" + fwfile.ExpectedReply;
+                Logger2.Write(Logger2.LogLevel.Error, "Unexpected Result: [" + response + "] Expected: [" + entry.ExpectedReply);
+                errorMessage = "Unexpected Result: [" + response + "] Expected: [" + entry.ExpectedReply;
                 return FlashResult.ErrorUnexpectedResponse;
             }
             Logger2.Write(Logger2.LogLevel.Debug, StringTable.Get(-348977671));
@@ -386,7 +377,7 @@ public sealed class FirmwareFlasher
         // totalRead is the start offset of fragment i. A header goes out for each fragment that
         // starts inside the image. For example, a 10000-byte image gets headers 0, 1 and 2, which
         // start at 0, 4096 and 8192. There are at most 16 headers, covering 524288 bytes in all.
-        for (int i = 0; i < sizeArray.Length && (long)totalRead < this.pFirmwareStream.Length; totalRead += sizeArray[i], i++)
+        for (int i = 0; i < sizeArray.Length && totalRead < this.pFirmwareStream.Length; totalRead += sizeArray[i], i++)
         {
             fragHeaderByte[0] = 88;
             fragHeaderByte[1] = 1;
@@ -503,7 +494,7 @@ public sealed class FirmwareFlasher
                 Thread.Sleep(1);
             }
         }
-        while (!gotAck && DateTime.Now.Subtract(startTime).TotalMilliseconds < (double)timeOutMs);
+        while (!gotAck && DateTime.Now.Subtract(startTime).TotalMilliseconds < timeOutMs);
         return gotAck;
     }
 

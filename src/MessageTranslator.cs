@@ -118,7 +118,7 @@ public static class MessageTranslator {
 			}
 			// The list count before Add is the index this message will take.
 			string position = messages.Count.ToString();
-			Logger2.Trace((((((((((StringTable.Get(-348920644) + position) + StringTable.Get(-348926496)) + message.GetTypeName().Substring(0, 3)) + StringTable.Get(-348927666)) + message.GetName()) + StringTable.Get(-348920630)) + header.GetName()) + StringTable.Get(-348920583)) + valueCount.ToString()));
+			Logger2.Trace(StringTable.Get(-348920644) + position + StringTable.Get(-348926496) + message.GetTypeName().Substring(0, 3) + StringTable.Get(-348927666) + message.GetName() + StringTable.Get(-348920630) + header.GetName() + StringTable.Get(-348920583) + valueCount.ToString());
 			messages.Add(message);
 		}
 	}
@@ -161,7 +161,7 @@ public static class MessageTranslator {
 		// secondCount is only logged; count alone drives the loop.
 		count = headers.GetHeadersCount();
 		secondCount = headers.GetHeadersCount();
-		Logger2.Trace((((StringTable.Get(-348920604) + count.ToString()) + StringTable.Get(-348919002)) + secondCount.ToString()));
+		Logger2.Trace(StringTable.Get(-348920604) + count.ToString() + StringTable.Get(-348919002) + secondCount.ToString());
 		pending = true;
 		switch (operation) {
 			case Frame.Operation.PING:
@@ -231,7 +231,6 @@ public static class MessageTranslator {
 				if (header.Target != null) {
 					target = (ChannelId)header.Target;
 				}
-				header.GetIndex();
 				message = NodeBuilder.CreateHeaderNode(ref frame, ref header);
 				// Only headers that CreateHeaderNode does not turn into a message go through the
 				// operation switch.
@@ -259,7 +258,7 @@ public static class MessageTranslator {
 						headerOperation = Frame.Operation.GET;
 					}
 					if (operation != headerOperation) {
-						Logger2.Trace(((((prefix + StringTable.Get(-348918884)) + ((object)operation).ToString()) + StringTable.Get(-348940228)) + ((object)headerOperation).ToString()));
+						Logger2.Trace(prefix + StringTable.Get(-348918884) + operation.ToString() + StringTable.Get(-348940228) + headerOperation.ToString());
 					}
 					try {
 						switch (headerOperation) {
@@ -295,18 +294,18 @@ public static class MessageTranslator {
 								// with value type 1 and no data.
 								if (header.GetIndex() == 0 && isBlock) {
 									byte[] blockData = null;
-									Logger2.Trace((prefix + StringTable.Get(-348919229)));
+									Logger2.Trace(prefix + StringTable.Get(-348919229));
 									header.oo = 2;
 									header.ListIndex = index;
 									message = new SetRequest(ref group, source, target, (ComponentId)header.GetName(), (Parameters.ValueType)1, blockData);
 								}
 								else if (header.GetIndex() == 0 && header.GetFormat() == StringTable.Get(-348931521)) {
 									byte[] listData = null;
-									Logger2.Trace((prefix + StringTable.Get(-348919168)));
+									Logger2.Trace(prefix + StringTable.Get(-348919168));
 									message = new SetRequest(ref group, source, target, (ComponentId)header.GetName(), (Parameters.ValueType)11, listData);
 								}
 								else {
-									Logger2.Trace((prefix + StringTable.Get(-348919126)));
+									Logger2.Trace(prefix + StringTable.Get(-348919126));
 									// A header forced to GET under a frame of another operation
 									// produces no message.
 									if (operation == Frame.Operation.GET) {
@@ -339,11 +338,11 @@ public static class MessageTranslator {
 										header.SetIndex(0);
 										header.oo = 4;
 										header.ListIndex = index;
-										Logger2.Trace((prefix + StringTable.Get(-348919492)));
+										Logger2.Trace(prefix + StringTable.Get(-348919492));
 										message = new SetRequest(ref group, source, target, (ComponentId)header.GetName(), (Parameters.ValueType)6, startData);
 										message.rn = true;
 										AddRequest(ref frame, ref header, ref message, ref messages);
-										Logger2.Trace((prefix + StringTable.Get(-348919444)));
+										Logger2.Trace(prefix + StringTable.Get(-348919444));
 										Header followHeader = new Header(header);
 										followHeader.SetIndex(-1);
 										message = new ConnectionBuilder(ref message, source, target, (ComponentId)header.GetName(), false);
@@ -358,7 +357,7 @@ public static class MessageTranslator {
 										header.oo = 4;
 										header.ListIndex = index;
 										header.SetIndex(0);
-										Logger2.Trace((prefix + StringTable.Get(-348919356)));
+										Logger2.Trace(prefix + StringTable.Get(-348919356));
 										message = new SetRequest(ref group, source, target, (ComponentId)header.GetName(), (Parameters.ValueType)6, streamData);
 										message.rn = true;
 										AddRequest(ref frame, ref header, ref message, ref messages);
@@ -381,7 +380,7 @@ public static class MessageTranslator {
 												format = StringTable.Get(-348919763) + format;
 											}
 										}
-										Logger2.Trace(((((((prefix + StringTable.Get(-348919716)) + format) + StringTable.Get(-348913810)) + ((ushort)valueType).ToString()) + StringTable.Get(-348919685)) + header.GetIndex().ToString()));
+										Logger2.Trace(prefix + StringTable.Get(-348919716) + format + StringTable.Get(-348913810) + ((ushort)valueType).ToString() + StringTable.Get(-348919685) + header.GetIndex().ToString());
 										message = new SetRequest(ref group, source, target, (ComponentId)header.GetName(), valueType, header.Value.ToArray());
 										useDefault = false;
 									}
@@ -389,7 +388,7 @@ public static class MessageTranslator {
 								// An untyped write is used only when no branch above cleared
 								// useDefault.
 								if (useDefault) {
-									Logger2.Trace((prefix + StringTable.Get(-348919703)));
+									Logger2.Trace(prefix + StringTable.Get(-348919703));
 									message = new SetRequest(ref group, source, target, (ComponentId)header.GetName(), header.Value.ToArray());
 								}
 								break;
@@ -397,13 +396,13 @@ public static class MessageTranslator {
 							// Answers the frame's own request with this header's values, wrapped
 							// in an encoder for that request's identity.
 							case Frame.Operation.VALUE: {
-								Logger2.Trace((prefix + StringTable.Get(-348919662)));
+								Logger2.Trace(prefix + StringTable.Get(-348919662));
 								Request request = (Request)frame.GetAnsweredRequest();
 								Identity identity = new Identity(request.GetEncoder().GetIdentity());
 								identity.Reverse();
 								ValueMessage value = new ValueMessage((ComponentId)header.GetName(), header.Value.ToArray());
 								Encoder encoder = new Encoder(identity, value);
-								message = new ResponseMessage((RequestBase)request, encoder);
+								message = new ResponseMessage(request, encoder);
 								break;
 							}
 							case Frame.Operation.STATUS: {
@@ -412,7 +411,7 @@ public static class MessageTranslator {
 						}
 					}
 					catch (Exception exception) {
-						Logger2.Error((prefix + StringTable.Get(-348919679)) + exception.Message);
+						Logger2.Error(prefix + StringTable.Get(-348919679) + exception.Message);
 						message = new DefaultRequest();
 						header.ErrorText = exception.Message;
 						message.SetTest(frame);

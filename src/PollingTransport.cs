@@ -112,7 +112,7 @@ public sealed class PollingTransport : Transport {
 			if (header.Value != null) {
 				valueCount = header.Value.Count;
 			}
-			Logger2.Trace((((((((StringTable.Get(-348972079) + message.GetTypeName().Substring(0, 3)) + StringTable.Get(-348927666)) + message.GetName()) + StringTable.Get(-348920630)) + header.GetName()) + StringTable.Get(-348920583)) + valueCount.ToString()));
+			Logger2.Trace(StringTable.Get(-348972079) + message.GetTypeName().Substring(0, 3) + StringTable.Get(-348927666) + message.GetName() + StringTable.Get(-348920630) + header.GetName() + StringTable.Get(-348920583) + valueCount.ToString());
 			messages.Add(message);
 		}
 	}
@@ -123,7 +123,7 @@ public sealed class PollingTransport : Transport {
 		string target = string.Empty;
 		Header header = null;
 		Message2 message = null;
-		Logger2.Trace((StringTable.Get(-348972047) + headers.GetHeadersCount().ToString()));
+		Logger2.Trace(StringTable.Get(-348972047) + headers.GetHeadersCount().ToString());
 		switch (operation) {
 			case Frame.Operation.GET: 
 			case Frame.Operation.PING: 
@@ -138,12 +138,10 @@ public sealed class PollingTransport : Transport {
 			}
 		}
 		int count = headers.GetHeadersCount();
-		headers.GetHeadersCount();
 		for (int i = 0; i < count; ++i) {
 			header = headers.GetHeader(i);
 			bool noSource = string.IsNullOrEmpty(header.Source);
 			bool noTarget = string.IsNullOrEmpty(header.Target);
-			header.GetIndex();
 			message = NodeBuilder.CreateHeaderNode(ref frame, ref header);
 			// A header that CreateHeaderNode does not handle becomes a DefaultRequest, so each
 			// header yields exactly one message. Clearing message stops it being added twice.
@@ -178,7 +176,7 @@ public sealed class PollingTransport : Transport {
 	/// </summary>
 	public override Message2 Exchange(int channel, Message2 message) {
 		PollResponse response = null;
-		if (message.GetKind() == Message2.MessageKind.REQUEST || (int)message.GetKind() == 0) {
+		if (message.GetKind() == Message2.MessageKind.REQUEST || message.GetKind() == 0) {
 			bufferLock.WaitOne();
 			// Cleared first, so the reply holds only bytes received during this exchange.
 			receivedBytes.Clear();
@@ -187,14 +185,10 @@ public sealed class PollingTransport : Transport {
 			if (request.Timeout <= 0) {
 				request.Timeout = timeout;
 			}
-			Logger2.Trace(((((((StringTable.Get(-348972052) + ChannelName()) + StringTable.Get(-348972542)) + channel.ToString()) + StringTable.Get(-348972496)) + request.Timeout.ToString()) + StringTable.Get(-348930421)));
+			Logger2.Trace(StringTable.Get(-348972052) + ChannelName() + StringTable.Get(-348972542) + channel.ToString() + StringTable.Get(-348972496) + request.Timeout.ToString() + StringTable.Get(-348930421));
 			Header header = null;
 			if (message.GetHeaderInfo().GetHeadersCount() == 1) {
 				header = message.GetHeaderInfo().GetHeader(0);
-				header.GetName();
-				if (header.GetIndex() >= 0) {
-					header.GetIndex();
-				}
 			}
 			int savedTimeout = request.Timeout;
 			if (header != null) {
@@ -203,7 +197,7 @@ public sealed class PollingTransport : Transport {
 				if (header.TimeoutMs > 0 && header.TimeoutMs < 600000) {
 					request.Timeout = header.TimeoutMs;
 				}
-				NotifyHandler((object)message, message.GetCallback(), header);
+				NotifyHandler(message, message.GetCallback(), header);
 			}
 			waiting = true;
 			DateTime start = DateTime.Now;
@@ -226,7 +220,7 @@ public sealed class PollingTransport : Transport {
 					// before the first byte waits the full timeout.
 					if (receivedAfterStart.TotalMilliseconds >= 1.0) {
 						TimeSpan quietTime = now.Subtract(lastReceived);
-						if (quietTime.TotalMilliseconds > (double)header.QuietGapMs) {
+						if (quietTime.TotalMilliseconds > header.QuietGapMs) {
 							waiting = false;
 						}
 					}
@@ -244,7 +238,7 @@ public sealed class PollingTransport : Transport {
 				header.ElapsedMs = elapsed;
 			}
 			bufferLock.ReleaseMutex();
-			Logger2.Trace(((((((StringTable.Get(-348972505) + ChannelName()) + StringTable.Get(-348972542)) + channel.ToString()) + StringTable.Get(-348972451)) + receivedCount.ToString()) + StringTable.Get(-348972427)));
+			Logger2.Trace(StringTable.Get(-348972505) + ChannelName() + StringTable.Get(-348972542) + channel.ToString() + StringTable.Get(-348972451) + receivedCount.ToString() + StringTable.Get(-348972427));
 			request.Timeout = savedTimeout;
 			response = new PollResponse(request);
 			response.GetHeaderInfo().AddKVP(responseHeader);
@@ -256,7 +250,7 @@ public sealed class PollingTransport : Transport {
 			OnMessageReceived((Transport.Reason)0, response);
 		}
 		else {
-			Logger2.Trace((StringTable.Get(-348972052) + ChannelName()) + StringTable.Get(-348972439) + channel.ToString());
+			Logger2.Trace(StringTable.Get(-348972052) + ChannelName() + StringTable.Get(-348972439) + channel.ToString());
 			message.SetResult(message.GetResultCode(), message.GetResultText());
 			message.Handled = true;
 			response = null;
