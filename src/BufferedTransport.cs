@@ -58,7 +58,7 @@ public sealed class BufferedTransport : ConnectionBase
         if (!this.Active)
         {
 
-            string ax = "port" + this.portNumber.ToString();
+            string portName = "port" + this.portNumber.ToString();
 
             try
             {
@@ -68,8 +68,8 @@ public sealed class BufferedTransport : ConnectionBase
             {
                 this.Active = false;
                 this.WorkerThread = null;
-                Logger2.Error("(SerialLink) FAILED to create TCPlistener at port: " + ax);
-                throw new System.Exception("(SerialLink) FAILED to create TCPlistener at port: " + ax);
+                Logger2.Error("(SerialLink) FAILED to create TCPlistener at port: " + portName);
+                throw new System.Exception("(SerialLink) FAILED to create TCPlistener at port: " + portName);
             }
 
             if (this.IsActive())
@@ -83,12 +83,12 @@ public sealed class BufferedTransport : ConnectionBase
             }
         }
     }
-    protected override void SetTimeout(int ba)
+    protected override void SetTimeout(int timeoutMs)
     {
-        this.TimeoutMs = ba;
+        this.TimeoutMs = timeoutMs;
     }
      
-    protected override void OpenWithPort(int qx)
+    protected override void OpenWithPort(int port)
     {
         // This transport opens only through Open. Asking for a port always throws.
         throw new InvalidOperationException(StringTable.Get(-348934225));
@@ -150,23 +150,22 @@ public sealed class BufferedTransport : ConnectionBase
         return this.Active;
     }
 
-    protected override void Write(byte[] buffer, int bh, int hy)
+    protected override void Write(byte[] buffer, int offset, int count)
     {
         if (this.IsActive())
         {
 
             // Checked addition throws OverflowException instead of wrapping once the count would
-            // pass int.MaxValue. It counts the requested length hy, not the bytes loaded from the
-            // file.
-            this.BytesReceived = checked(this.BytesReceived + hy);
+            // pass int.MaxValue. It counts the requested count, not the bytes loaded from the file.
+            this.BytesReceived = checked(this.BytesReceived + count);
 
             // With no input path a write only updates the count and leaves the buffer unchanged.
             // Otherwise every write appends the whole file's converted bytes again.
             if (this.InputFilePath.Length > 0)
             {
-                string hw = System.IO.File.ReadAllText(this.InputFilePath, System.Text.Encoding.UTF8);
-                byte[] pp = ByteConverter.AsciiHexToBytes(hw);
-                EnqueueBytes(pp);
+                string text = System.IO.File.ReadAllText(this.InputFilePath, System.Text.Encoding.UTF8);
+                byte[] bytes = ByteConverter.AsciiHexToBytes(text);
+                EnqueueBytes(bytes);
             }
         }
     }
@@ -186,9 +185,9 @@ public sealed class BufferedTransport : ConnectionBase
         return buf.Length;
     }
 
-    protected override int Read(byte[] buffer, int bh, int hy)
+    protected override int Read(byte[] buffer, int offset, int count)
     {
-        int hw = 0;
+        int taken = 0;
 
         if (this.IsActive())
         {
@@ -200,37 +199,37 @@ public sealed class BufferedTransport : ConnectionBase
 
             // The count is only a snapshot. Each byte is then taken under its own lock in
             // ReadByte.
-            int pp = this.ReceiveBuffer.Count;
+            int queued = this.ReceiveBuffer.Count;
             this.BufferMutex.ReleaseMutex();
 
-            if (pp == 0)
+            if (queued == 0)
             {
                 return 0;
             }
 
-            int tq = 0;
+            int value = 0;
 
             do
             {
-                tq = this.ReadByte();
+                value = this.ReadByte();
 
                 // ReadByte returns -1 when the buffer is empty or the mutex times out, and that
-                // ends the loop. Example: bh=4, hy=3 fills buffer[4..6] at most.
-                if (tq >= 0 && tq < 256)
+                // ends the loop. Example: offset=4, count=3 fills buffer[4..6] at most.
+                if (value >= 0 && value < 256)
                 {
-                    buffer[checked(bh + hw++)] = (byte)tq;
+                    buffer[checked(offset + taken++)] = (byte)value;
                 }
             }
 
-            while (hw < hy && this.ReceiveBuffer.Count > 0 && tq >= 0);
+            while (taken < count && this.ReceiveBuffer.Count > 0 && value >= 0);
         }
 
-        return hw;
+        return taken;
     }
 
     protected int ReadByte()
     {
-        int rs = -1;
+        int value = -1;
 
         // SyncRoot keeps readers to one removal at a time. The mutex also orders removals against
         // EnqueueBytes.
@@ -252,7 +251,7 @@ public sealed class BufferedTransport : ConnectionBase
                 }
                 else
                 {
-                    rs = this.ReceiveBuffer[0];
+                    value = this.ReceiveBuffer[0];
                     // Removing from the front keeps bytes in the order they were queued.
                     this.ReceiveBuffer.RemoveAt(0);
                     this.BufferMutex.ReleaseMutex();
@@ -260,7 +259,7 @@ public sealed class BufferedTransport : ConnectionBase
             }
         }
 
-        return rs;
+        return value;
     }
 
     protected override void Close()
@@ -271,13 +270,13 @@ public sealed class BufferedTransport : ConnectionBase
 
             // Check if the thread is running.
             // Could be doing synchronus.
-            bool bwx = (this.WorkerThread != null);
+            bool threadRunning = (this.WorkerThread != null);
 
             // Close the worker thread.
             this.Active = false;
 
             // Close the link.
-            if (bwx)
+            if (threadRunning)
             {
                 // Waits with no timeout until Run leaves its loop and sets WorkerDone. Clearing
                 // Active above is what ends that loop.
@@ -288,7 +287,7 @@ public sealed class BufferedTransport : ConnectionBase
         }
     }
 
-    protected override void Configure(string netx, Dictionary<string,string> bwz)
+    protected override void Configure(string comLine, Dictionary<string,string> settings)
     {
     }
 
@@ -303,7 +302,6 @@ public sealed class BufferedTransport : ConnectionBase
     /// <param name="config">Configuration dictionary.</param>
     public static string FormatChannel(Dictionary<string, string> config)
     {
-        string bga = "port" + Config.Get(config, "port", 0).ToString();
-        return bga;
+        return "port" + Config.Get(config, "port", 0).ToString();
     }
 }

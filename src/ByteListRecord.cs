@@ -13,9 +13,9 @@ public class ByteListRecord : Record
   /// </summary>
   public ByteListRecord(byte[] data, int offset)
   {
-    for (int zx = offset; zx < data.Length; ++zx)
+    for (int i = offset; i < data.Length; ++i)
     {
-      items.Add(data[zx]);
+      items.Add(data[i]);
     }
   }
 

@@ -38,10 +38,10 @@ public static class ByteOrder
     /// </summary>
     public static byte ReverseBits8(byte data)
     {
-        int num = (int)(data >> 4 | (data & 15) << 4);
-        num = ((num & 204) >> 2 | (num & 51) << 2);
-        num = ((num & 170) >> 1 | (num & 85) << 1);
-        return checked((byte)num);
+        int bits = data >> 4 | (data & 15) << 4;
+        bits = ((bits & 204) >> 2 | (bits & 51) << 2);
+        bits = ((bits & 170) >> 1 | (bits & 85) << 1);
+        return checked((byte)bits);
     }
 
     /// <summary>
@@ -51,12 +51,12 @@ public static class ByteOrder
     public static ushort ReverseBitsUInt16(ushort data)
     {
         byte[] bytes = BitConverter.GetBytes(data);
-        byte[] data2 = new byte[]
+        byte[] reversed = new byte[]
         {
             ByteOrder.ReverseBits8(bytes[1]),
             ByteOrder.ReverseBits8(bytes[0])
         };
-        return BitConverter.ToUInt16(data2, 0);
+        return BitConverter.ToUInt16(reversed, 0);
     }
 
     public static ushort ReadUInt16BigEndian(byte[] data)
@@ -77,16 +77,15 @@ public static class ByteOrder
     /// </summary>
     public static int ReadSByte(byte[] data)
     {
-        int num = (int)data[0];
-        bool flag = num < 128;
+        int value = data[0];
         int result;
-        if (flag)
+        if (value < 128)
         {
-            result = num;
+            result = value;
         }
         else
         {
-            result = checked(0 - (256 - num));
+            result = checked(0 - (256 - value));
         }
         return result;
     }
@@ -115,15 +114,13 @@ public static class ByteOrder
     /// </summary>
     public static byte[] WriteInt8(short data)
     {
-        bool flag = data > 127 || data < -128;
-        if (flag)
+        if (data > 127 || data < -128)
         {
             throw new ArgumentOutOfRangeException();
         }
         byte[] array = new byte[1];
-        bool flag2 = data >= 0 && data <= 127;
         byte[] result;
-        if (flag2)
+        if (data >= 0 && data <= 127)
         {
             array[0] = checked((byte)data);
             result = array;
@@ -139,9 +136,8 @@ public static class ByteOrder
     public static byte[] WriteUInt16BigEndian(ushort data)
     {
         byte[] bytes = BitConverter.GetBytes(data);
-        bool flag = !BitConverter.IsLittleEndian;
         byte[] result;
-        if (flag)
+        if (!BitConverter.IsLittleEndian)
         {
             result = bytes;
         }
@@ -161,9 +157,8 @@ public static class ByteOrder
     public static byte[] WriteInt32BigEndian(int data)
     {
         byte[] bytes = BitConverter.GetBytes(data);
-        bool flag = !BitConverter.IsLittleEndian;
         byte[] result;
-        if (flag)
+        if (!BitConverter.IsLittleEndian)
         {
             result = bytes;
         }
@@ -177,9 +172,8 @@ public static class ByteOrder
     public static byte[] WriteUInt32BigEndian(uint data)
     {
         byte[] bytes = BitConverter.GetBytes(data);
-        bool flag = !BitConverter.IsLittleEndian;
         byte[] result;
-        if (flag)
+        if (!BitConverter.IsLittleEndian)
         {
             result = bytes;
         }

@@ -4,50 +4,50 @@
 /// </summary>
 public sealed class ConnectionBuilder : Request
 {
-  public ConnectionBuilder(ChannelId dspm, ChannelId ldsp, ComponentId reserved)
+  public ConnectionBuilder(ChannelId source, ChannelId target, ComponentId component)
   {
     this.Command = Message2.MessageType.Connect;
-    this.Add(dspm, ldsp);
-    this.Add(reserved);
+    this.Add(source, target);
+    this.Add(component);
     this.Finish();
   }
 
   /// <summary>
-  /// bm is always prepended in this overload.
+  /// message is always prepended in this overload.
   /// </summary>
-  public ConnectionBuilder(ref Message2 bm, ChannelId dspm, ChannelId ldsp, ComponentId reserved)
+  public ConnectionBuilder(ref Message2 message, ChannelId source, ChannelId target, ComponentId component)
   {
-    this.Prepend(ref bm);
+    this.Prepend(ref message);
     this.Command = Message2.MessageType.Connect;
-    this.Add(dspm, ldsp);
-    this.Add(reserved);
+    this.Add(source, target);
+    this.Add(component);
     this.Finish();
   }
 
-  public ConnectionBuilder(ref Message2 bm, ChannelId dspm, ChannelId ldsp, ComponentId reserved, bool prepend)
+  public ConnectionBuilder(ref Message2 message, ChannelId source, ChannelId target, ComponentId component, bool prepend)
   {
-    // prepend chooses between Prepend and Append for bm.
+    // prepend chooses between Prepend and Append for message.
     if (prepend)
-      this.Prepend(ref bm);
+      this.Prepend(ref message);
     else
-      this.Append(ref bm);
+      this.Append(ref message);
 
     this.Command = Message2.MessageType.Connect;
-    this.Add(dspm, ldsp);
-    this.Add(reserved);
+    this.Add(source, target);
+    this.Add(component);
     this.Finish();
   }
 
   /// <summary>
   /// Same steps as the Message2 overload, with AltSessionFlags prepended.
   /// </summary>
-  public ConnectionBuilder(ref AltSessionFlags bm, ChannelId dspm, ChannelId ldsp, ComponentId reserved)
+  public ConnectionBuilder(ref AltSessionFlags headers, ChannelId source, ChannelId target, ComponentId component)
   {
-    this.Prepend(ref bm);
+    this.Prepend(ref headers);
 
     this.Command = Message2.MessageType.Connect;
-    this.Add(dspm, ldsp);
-    this.Add(reserved);
+    this.Add(source, target);
+    this.Add(component);
     this.Finish();
   }
 }

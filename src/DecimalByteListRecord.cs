@@ -14,7 +14,7 @@ public sealed class DecimalByteListRecord : ByteListRecord
     // Each value is written in decimal after a space.
     foreach (byte x in items)
     {
-      retVal += " " + (int)x;
+      retVal += " " + x;
     }
 
     return retVal;

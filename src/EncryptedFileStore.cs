@@ -5,7 +5,7 @@ public sealed class EncryptedFileStore
 {
     const int COUTESY = 12973;
 
-    S.SHA256               m_pSha28;
+    S.SHA256               m_pSha256;
     string                 m_sSecretFile;
     string                 m_sCoupleHash;
     string                 m_sKeys;
@@ -22,20 +22,20 @@ public sealed class EncryptedFileStore
     byte[] ConvertToByteArray(string sString)
     {// Converting string to byte[].
         
-        byte[] null1 = new byte[sString.Length * 2];
-        Buffer. BlockCopy (sString.ToCharArray(), 0, null1, 0, null1.Length);
+        byte[] bytes = new byte[sString.Length * 2];
+        Buffer. BlockCopy (sString.ToCharArray(), 0, bytes, 0, bytes.Length);
 
-        return null1;
+        return bytes;
     }
 
     public void DeriveKeys(string sKeyPin, string sBsMac)
     {// Set the two keys hash functions.
-        if (m_pSha28 == null)
-            m_pSha28 = new S.SHA256Managed();
+        if (m_pSha256 == null)
+            m_pSha256 = new S.SHA256Managed();
 
-        byte[] null1 = ConvertToByteArray(sKeyPin.Substring(1) + sBsMac.Substring(2) + "ju47SDS753");
+        byte[] bytes = ConvertToByteArray(sKeyPin.Substring(1) + sBsMac.Substring(2) + "ju47SDS753");
 
-        byte[] hash = m_pSha28.ComputeHash(null1);
+        byte[] hash = m_pSha256.ComputeHash(bytes);
 
         string sHash = ByteConverter.DumpHexString(hash);
 
@@ -43,7 +43,7 @@ public sealed class EncryptedFileStore
         m_sVector = sHash.Substring(32,32);
     }
 
-    void SetPress(string sValue)
+    void Encrypt(string sValue)
     {// Coding.
 
         byte[] aKeys   = ByteConverter.AsciiHexToBytes(m_sKeys);
@@ -54,7 +54,7 @@ public sealed class EncryptedFileStore
         aes.SetKey(aKeys);
         aes.SetKeyB(aVector);
 
-        aes.SeekStreamB((uint)COUTESY);
+        aes.SeekStreamB(COUTESY);
 
         byte[] data1 = ByteConverter.AsciiToBytes("12345678" + sValue);
 
@@ -67,7 +67,7 @@ public sealed class EncryptedFileStore
         aes.EndB();
     }
 
-    string GetPress()
+    string Decrypt()
     {// Uncoding.
 
       if (m_sCoupleHash.Length==0) return string.Empty;
@@ -81,7 +81,7 @@ public sealed class EncryptedFileStore
       aes.SetKey(aKeys);
       aes.SetKeyA(aVector);
 
-      aes.SeekStreamA((uint)COUTESY);
+      aes.SeekStreamA(COUTESY);
 
       byte[] data1 = ByteConverter.AsciiHexToBytes(m_sCoupleHash);
 
@@ -108,7 +108,7 @@ public sealed class EncryptedFileStore
     {
         if (sValue.Length == 0) return false;
         
-        SetPress(sValue);
+        Encrypt(sValue);
 
         System.IO.File.WriteAllText(sFile, m_sCoupleHash);
 
@@ -123,7 +123,7 @@ public sealed class EncryptedFileStore
         {
             m_sCoupleHash = System.IO.File.ReadAllText(sFile);
 
-            return GetPress();
+            return Decrypt();
         }
         else
         {

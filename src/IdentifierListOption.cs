@@ -28,7 +28,6 @@ public sealed class IdentifierListOption : Binding
         // input under two bytes gives an empty list.
         for (int i = 0; value.Length >= 2 && i + 1 < value.Length; i += 2)
         {
-            byte[] vBytes;
             //This is a little weird, but we need to reverse the order of the bytes
             //For little endian mode
 
@@ -38,9 +37,7 @@ public sealed class IdentifierListOption : Binding
             tmp[0] = value[i + 1];
             tmp[1] = value[i];
 
-            vBytes = tmp;
-
-            this.listOfSsids.Add(new ComponentId(BitConverter.ToUInt16(vBytes, 0)));
+            this.listOfSsids.Add(new ComponentId(BitConverter.ToUInt16(tmp, 0)));
         }
     }
 

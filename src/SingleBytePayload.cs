@@ -20,10 +20,8 @@ public sealed class SingleBytePayload : Binding
   /// </summary>
   public override byte[] ConvertToByteStream()
   {
-    byte[] retVal;
     byte[] content = new byte[1];
     content[0] = this.unitId;
-    retVal = content;
-    return retVal;
+    return content;
   }
 }

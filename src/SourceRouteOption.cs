@@ -55,7 +55,6 @@ public sealed class SourceRouteOption : Binding
 
         while (i < this.destinationAddressListLen)
         {
-            byte[] vBytes;
             //This is a little weird, but we need to reverse the order of the bytes
             //For little endian mode
 
@@ -65,9 +64,7 @@ public sealed class SourceRouteOption : Binding
             tmp[0] = value[j + 1];
             tmp[1] = value[j];
 
-            vBytes = tmp;
-
-            this.destinationAddressList.Add(BitConverter.ToUInt16(vBytes, 0));
+            this.destinationAddressList.Add(BitConverter.ToUInt16(tmp, 0));
             i++;
             j += 2;
         }

@@ -29,14 +29,14 @@ public sealed class TextRecord
     /// Copies each field; strings are immutable, so later edits to either record leave the other
     /// unchanged.
     /// </summary>
-    public TextRecord(TextRecord a1)
+    public TextRecord(TextRecord other)
     {
-        this.Title = a1.Title;
-        this.Subtitle = a1.Subtitle;
-        this.Author = a1.Author;
-        this.Publisher = a1.Publisher;
-        this.Description = a1.Description;
-        this.Notes = a1.Notes;
+        this.Title = other.Title;
+        this.Subtitle = other.Subtitle;
+        this.Author = other.Author;
+        this.Publisher = other.Publisher;
+        this.Description = other.Description;
+        this.Notes = other.Notes;
     }
 
     /// <summary>

@@ -17,9 +17,9 @@ public sealed class ValueMessage : Message
     /// </summary>
     public ValueMessage(List<byte> data) : base(Message.AccessLevel.VALUE)
     {
-        int num = (int)data[1];
+        int length = data[1];
         this.valueType = (ComponentId)ByteOrder.ReadUInt16BigEndian(data.GetRange(2, 2).ToArray());
-        this.payload.AddRange(data.GetRange(4, num - 2));
+        this.payload.AddRange(data.GetRange(4, length - 2));
     }
 
     public ComponentId GetValueType()
@@ -30,8 +30,7 @@ public sealed class ValueMessage : Message
     public ReadOnlyCollection<byte> GetPayload()
     {
         // Created once on first use, as a read-only view over the live payload list.
-        bool flag = this.readOnlyPayload == null;
-        if (flag)
+        if (this.readOnlyPayload == null)
         {
             this.readOnlyPayload = new ReadOnlyCollection<byte>(this.payload);
         }
@@ -46,7 +45,7 @@ public sealed class ValueMessage : Message
 
     public override void Serialize(List<byte> data)
     {
-        data.Add(checked((byte)(int)this.accessLevel));
+        data.Add(checked((byte)this.accessLevel));
         // The length byte includes the two type-id bytes, so a payload over 253 bytes does not
         // fit.
         data.Add((byte)(this.payload.Count + 2));

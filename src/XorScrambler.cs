@@ -21,9 +21,8 @@ public sealed class XorScrambler : IPayloadHandler
     /// </summary>
     public override byte GetByte(int index)
     {
-        bool flag = index >= this.scrambled.Length / 2;
         byte result;
-        if (flag)
+        if (index >= this.scrambled.Length / 2)
         {
             result = checked((byte)(this.scrambled[2 * (checked(this.scrambled.Length - 1) - index)] ^ 101));
         }
@@ -42,21 +41,20 @@ public sealed class XorScrambler : IPayloadHandler
     public override ushort Scramble(byte[] values)
     {
         this.scrambled = new byte[values.Length];
-        int i = 0;
-        int num = checked(values.Length - 1);
+        int fromStart = 0;
+        int fromEnd = checked(values.Length - 1);
         for (int j = 0; j < values.Length; j = checked(j + 2))
         {
-            this.scrambled[j] = checked((byte)(values[num] ^ 101));
-            bool flag = j < checked(values.Length - 1);
-            if (flag)
+            this.scrambled[j] = checked((byte)(values[fromEnd] ^ 101));
+            if (j < checked(values.Length - 1))
             {
                 checked
                 {
-                    this.scrambled[j + 1] = (byte)(values[i] ^ 54);
+                    this.scrambled[j + 1] = (byte)(values[fromStart] ^ 54);
                 }
             }
-            num = checked(num - 1);
-            i = checked(i + 1);
+            fromEnd = checked(fromEnd - 1);
+            fromStart = checked(fromStart + 1);
         }
         return checked((ushort)this.scrambled.Length);
     }

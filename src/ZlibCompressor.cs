@@ -5,9 +5,9 @@ public static class ZlibCompressor
 {
     public static void CompressFile(string file, string target, CompressionLevel level)
     {
-        using Stream stream = File.OpenRead(file);
-        Stream stream2 = File.Create(target);
-        ZlibCompressor.CompressStream(stream, ref stream2, level);
+        using Stream source = File.OpenRead(file);
+        Stream destination = File.Create(target);
+        ZlibCompressor.CompressStream(source, ref destination, level);
     }
 
     /// <summary>
@@ -16,13 +16,13 @@ public static class ZlibCompressor
     /// </summary>
     public static void CompressStream(Stream source, ref Stream target, CompressionLevel level)
     {
-        using (Stream stream = new ZlibStream(target, CompressionMode.Compress, level))
+        using (Stream zlib = new ZlibStream(target, CompressionMode.Compress, level))
         {
-            byte[] array = new byte[32767];
-            int num;
-            while ((num = source.Read(array, 0, array.Length)) != 0)
+            byte[] buffer = new byte[32767];
+            int count;
+            while ((count = source.Read(buffer, 0, buffer.Length)) != 0)
             {
-                stream.Write(array, 0, num);
+                zlib.Write(buffer, 0, count);
             }
         }
     }
@@ -52,20 +52,20 @@ public static class ZlibCompressor
         MemoryStream memoryStream = new MemoryStream();
         // Rewinds source first, so it must be seekable.
         source.Position = 0L;
-        Stream stream = new ZlibStream(memoryStream, CompressionMode.Compress, level, true);
-        byte[] array = new byte[255];
-        int num;
-        while ((num = source.Read(array, 0, array.Length)) != 0)
+        Stream zlib = new ZlibStream(memoryStream, CompressionMode.Compress, level, true);
+        byte[] buffer = new byte[255];
+        int count;
+        while ((count = source.Read(buffer, 0, buffer.Length)) != 0)
         {
-            stream.Write(array, 0, num);
+            zlib.Write(buffer, 0, count);
         }
         // Closing the ZlibStream writes the zlib trailer; memoryStream is left open for the copy.
-        stream.Close();
+        zlib.Close();
         // The returned stream is left positioned at its end; callers must rewind before reading.
-        MemoryStream memoryStream2 = new MemoryStream();
-        memoryStream.WriteTo(memoryStream2);
+        MemoryStream copy = new MemoryStream();
+        memoryStream.WriteTo(copy);
         memoryStream.Close();
-        return memoryStream2;
+        return copy;
     }
 
     public static byte[] DecompressBytes(byte[] compressed)
