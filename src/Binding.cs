@@ -1,6 +1,5 @@
 /// <summary>
-/// A parameter payload. ConvertToByteStream and Encode are one thing under two names: each
-/// subclass overrides one of them, and either gives its bytes.
+/// A parameter payload that gives its bytes.
 /// </summary>
 public abstract class Binding
 {
@@ -18,13 +17,5 @@ public abstract class Binding
     this.parameterType = parameterType;
   }
 
-  public virtual byte[] ConvertToByteStream()
-  {
-    return Encode();
-  }
-
-  public virtual byte[] Encode()
-  {
-    return ConvertToByteStream();
-  }
+  public abstract byte[] ConvertToByteStream();
 }

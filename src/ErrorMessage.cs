@@ -37,14 +37,14 @@ public sealed class ErrorMessage : Message
 	/// Writes four bytes in the order the list constructor reads them. Checked casts throw
 	/// OverflowException if a value exceeds byte or ushort range.
 	/// </summary>
-	public override void WriteTo(List<byte> out_)
+	public override void Serialize(List<byte> out_)
 	{
 		out_.Add(checked((byte)accessLevel));
 		out_.Add(checked((byte)status));
 		// A target of 0x0102 is written as 0x01, then 0x02.
 		out_.AddRange(ByteOrder.WriteUInt16BigEndian(checked((ushort)target)));
 	}
-	public override List<byte> ToByteList()
+	public override List<byte> GetPayloadBytes()
 	{
 		return null;
 	}

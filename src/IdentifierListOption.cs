@@ -69,7 +69,7 @@ public sealed class IdentifierListOption : Binding
         return outputString;
     }
 
-    public override byte[] Encode()
+    public override byte[] ConvertToByteStream()
     {
         //2 bytes per identifier
         int len = this.listOfSsids.Count > 0 ? this.listOfSsids.Count * 2 : 1;

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// A message body with its access level. WriteTo and Serialize are one thing under two names, and
-/// so are ToByteList and GetPayloadBytes: each subclass overrides one of each pair.
+/// A message body with its access level.
 /// </summary>
 public abstract class Message
 {
@@ -24,25 +23,9 @@ public abstract class Message
     return accessLevel.ToString();
   }
 
-  public virtual void WriteTo(List<byte> data)
-  {
-    Serialize(data);
-  }
+  public abstract void Serialize(List<byte> data);
 
-  public virtual void Serialize(List<byte> data)
-  {
-    WriteTo(data);
-  }
-
-  public virtual List<byte> ToByteList()
-  {
-    return GetPayloadBytes();
-  }
-
-  public virtual List<byte> GetPayloadBytes()
-  {
-    return ToByteList();
-  }
+  public abstract List<byte> GetPayloadBytes();
 
   public virtual void ReadFrom(List<byte> data)
   {

@@ -108,7 +108,7 @@ public sealed class SourceRouteOption : Binding
         return outputString;
     }
 
-    public override byte[] Encode()
+    public override byte[] ConvertToByteStream()
     {
         // The buffer is sized from the stored count. The constructor read exactly that many hops,
         // so the loop fills the buffer, and the output matches the accepted input without any

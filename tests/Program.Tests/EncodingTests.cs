@@ -63,13 +63,12 @@ public class EncodingTests
   [InlineData(1, new byte[] { 5, 0x12, 0x34 })]
   [InlineData(2, new byte[] { 1, 2, 3, 4 })]
   [InlineData(3, new byte[] { 0, 1, 0, 2, 2, 0, 5, 0, 6 })]
-  public void PayloadEncodesTheSameUnderBothNames(int kind, byte[] bytes)
+  public void PayloadWritesBackTheBytesItRead(int kind, byte[] bytes)
   {
     Binding payload = kind == 0 ? new SingleBytePayload(bytes[0])
       : kind == 1 ? new BytePortPayload(bytes)
       : kind == 2 ? new IdentifierListOption(bytes)
       : new SourceRouteOption(bytes);
-    Assert.Equal(bytes, payload.Encode());
     Assert.Equal(bytes, payload.ConvertToByteStream());
   }
 
@@ -79,8 +78,8 @@ public class EncodingTests
     IdentifierListOption option = new IdentifierListOption(new byte[] { 1, 2, 3, 4 });
     Assert.Equal(new ushort[] { 258, 772 }, option.GetIdentifiers().Select(id => (ushort)id));
     // A trailing odd byte is skipped; an empty list encodes as one zero byte.
-    Assert.Equal(new byte[] { 1, 2 }, new IdentifierListOption(new byte[] { 1, 2, 3 }).Encode());
-    Assert.Equal(new byte[] { 0 }, new IdentifierListOption(new byte[0]).Encode());
+    Assert.Equal(new byte[] { 1, 2 }, new IdentifierListOption(new byte[] { 1, 2, 3 }).ConvertToByteStream());
+    Assert.Equal(new byte[] { 0 }, new IdentifierListOption(new byte[0]).ConvertToByteStream());
   }
 
   [Theory]
@@ -97,7 +96,7 @@ public class EncodingTests
     SourceRouteOption route = new SourceRouteOption(new byte[] { 0, 1, 0, 2, 2, 0, 5, 1, 6, 9 });
     Assert.Equal(65538u, route.GetAddress());
     Assert.Equal(new ushort[] { 5, 262 }, route.GetHops());
-    Assert.Equal(new byte[] { 0, 1, 0, 2, 2, 0, 5, 1, 6 }, route.Encode());
+    Assert.Equal(new byte[] { 0, 1, 0, 2, 2, 0, 5, 1, 6 }, route.ConvertToByteStream());
   }
 
   [Fact]
@@ -133,7 +132,7 @@ public class EncodingTests
   {
     Message message = new ValueMessage((ComponentId)(ushort)0x0102, new byte[] { 9, 8 });
     List<byte> written = new List<byte>();
-    message.WriteTo(written);
+    message.Serialize(written);
     Assert.Equal(new byte[] { (byte)Message.AccessLevel.VALUE, 4, 1, 2, 9, 8 }, written);
 
     ValueMessage parsed = new ValueMessage(written);
@@ -149,12 +148,9 @@ public class EncodingTests
   public void ErrorMessageSerializesAndParsesBack()
   {
     Message message = new ErrorMessage(Message.AccessLevel.VALUE, (Parameters.Listener)0x0102);
-    List<byte> written = new List<byte>(), serialized = new List<byte>();
-    message.WriteTo(written);
-    message.Serialize(serialized);
-    byte[] expected = { (byte)Message.AccessLevel.ERROR, (byte)Message.AccessLevel.VALUE, 1, 2 };
-    Assert.Equal(expected, written);
-    Assert.Equal(expected, serialized);
+    List<byte> written = new List<byte>();
+    message.Serialize(written);
+    Assert.Equal(new byte[] { (byte)Message.AccessLevel.ERROR, (byte)Message.AccessLevel.VALUE, 1, 2 }, written);
 
     ErrorMessage parsed = new ErrorMessage(written);
     Assert.Equal(Message.AccessLevel.VALUE, parsed.GetStatus());
