@@ -15,7 +15,7 @@ public sealed class BufferedTransport : ConnectionBase
     protected bool HasPendingBytes = false;
 
     //
-    protected int BytesReceived = 0; // total bytes sent
+    protected int BytesSent = 0; // total bytes sent
     protected int TimeoutMs = 3000;
 
     // Thread signal.
@@ -157,7 +157,7 @@ public sealed class BufferedTransport : ConnectionBase
 
             // Checked addition throws OverflowException instead of wrapping once the count would
             // pass int.MaxValue. It counts the requested count, not the bytes loaded from the file.
-            this.BytesReceived = checked(this.BytesReceived + count);
+            this.BytesSent = checked(this.BytesSent + count);
 
             // With no input path a write only updates the count and leaves the buffer unchanged.
             // Otherwise every write appends the whole file's converted bytes again.

@@ -48,16 +48,15 @@ public static class MessageTranslator {
 		}
 		else if (message.GetKind() == Message2.MessageKind.RESPONSE) {
 			ResponseMessage response = (ResponseMessage)message;
-			frame.SetSource(((ushort)response.GetSource()).ToString());
-			frame.SetTarget(((ushort)response.GetTarget()).ToString());
+			frame.SetSource(response.GetSource().ToString());
+			frame.SetTarget(response.GetTarget().ToString());
 		}
 		return frame;
 	}
 
 	/// <summary>
 	/// Only GET and SET frames produce a message; every other operation returns null. Only the
-	/// first label is read. When it is empty, the component is 0 and the write data is
-	/// null.
+	/// first label is read. When there is none, the component is 0 and the write data is null.
 	/// </summary>
 	public static Message2 ParseMessage(Frame frame) {
 		Message2 message = null;

@@ -5,20 +5,20 @@ public sealed class SemanticVersion
 {
     uint  m_iMajor;
     uint  m_iMinor;
-    uint  m_iSpecial;
+    uint  m_iPatch;
     string m_sBuild;
 
     public SemanticVersion(string Versions)
     {
         string strVersions = SemanticVersion.RemoveVersionPrefix(Versions);
-        SemanticVersion.Decodifica(strVersions, out m_iMajor, out m_iMinor, out m_iSpecial, out m_sBuild);
+        SemanticVersion.Decodifica(strVersions, out m_iMajor, out m_iMinor, out m_iPatch, out m_sBuild);
     }
 
     public SemanticVersion(string Version, uint package)
     {
         string strVersions = SemanticVersion.RemoveVersionPrefix(Version);
         string strVersionsChk = SemanticVersion.ImpostaPackage(strVersions, package);
-        SemanticVersion.Decodifica(strVersionsChk, out m_iMajor, out m_iMinor, out m_iSpecial, out m_sBuild);
+        SemanticVersion.Decodifica(strVersionsChk, out m_iMajor, out m_iMinor, out m_iPatch, out m_sBuild);
     }
 
     public uint GetMajor()
@@ -43,21 +43,21 @@ public sealed class SemanticVersion
     
     public uint GetPatch()
     {
-        return m_iSpecial;
+        return m_iPatch;
         
     }
 
     public void SetPatch(uint newVer)
     {
-        m_iSpecial = newVer;    
+        m_iPatch = newVer;    
     }
 
-    public string GetPrerelease()
+    public string GetBuild()
     {
         return m_sBuild;
     }
 
-    public void SetPrerelease(string newVer)
+    public void SetBuild(string newVer)
     {
         m_sBuild = newVer;
     }
@@ -273,7 +273,7 @@ public sealed class SemanticVersion
                 try
                 {
                     SemanticVersion ec = new SemanticVersion(strVersione);
-                    Console.WriteLine(strVersione + " extracted is:" + "Major:" + ec.GetMajor() + " Minor:" + ec.GetMinor() + " Patch:" + ec.GetPatch() + " Build:" + ec.GetPrerelease());
+                    Console.WriteLine(strVersione + " extracted is:" + "Major:" + ec.GetMajor() + " Minor:" + ec.GetMinor() + " Patch:" + ec.GetPatch() + " Build:" + ec.GetBuild());
                 }
                 catch (FormatException exc)
                 {

@@ -9,7 +9,7 @@ public class VersionTests
   public void ParsesTheFourPartsAndRefusesGarbage()
   {
     var v = new SemanticVersion("v20.21.32.36");
-    Assert.Equal((20u, 21u, 32u, "36"), (v.GetMajor(), v.GetMinor(), v.GetPatch(), v.GetPrerelease()));
+    Assert.Equal((20u, 21u, 32u, "36"), (v.GetMajor(), v.GetMinor(), v.GetPatch(), v.GetBuild()));
     var p = new SemanticVersion("v20.21.32.36", 1);
     Assert.Equal((21u, 32u, 36u), (p.GetMajor(), p.GetMinor(), p.GetPatch()));
     Assert.Throws<FormatException>(() => new SemanticVersion("tarog"));
