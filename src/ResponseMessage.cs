@@ -1,5 +1,5 @@
 /// <summary>
-/// The answer to a request, sent as its encoder; its source and target are the encoder's source and target.
+/// The answer to a request, sent as its encoder; its source and target are the encoder's.
 /// </summary>
 public class ResponseMessage : Message2
 {
